@@ -74,7 +74,7 @@ namespace Zenvitor.WatermarkRemover {
         public Image CursorCross => Resource.ResourceWMR.cursor_szj;
         public Image CursorBrush => Resource.ResourceWMR.cursor_pen;
 
-        public virtual Icon AppIcon => Resources.wmremover;
+        public virtual Icon AppIcon => Properties.Resources.wmremover;
 
         public Image BrokenLine => Resource.ResourceWMR.broken_line_2x;
 

@@ -8,7 +8,7 @@ namespace Zenvitor.WatermarkRemover
 {
     public class TextMarker : Marker
     {
-        private ILog log = LogManager.GetLogger(typeof(ImageAddMarkView));
+        private ILog log = LogManager.GetLogger(typeof(TextMarker));
 
         public string Content { get; set; }
 

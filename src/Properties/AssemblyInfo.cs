@@ -1,0 +1,3 @@
+// log4net reads its settings from the program's config file.
+[assembly: log4net.Config.XmlConfigurator(Watch = false)]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("WatermarkRemover.Tests")]

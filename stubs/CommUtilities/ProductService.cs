@@ -1,0 +1,43 @@
+// Stand-in for the maker's product catalogue service and ad launcher (Zenvitor.CommUtilities): fixed product data, no ads.
+namespace Zenvitor.CommUtilities
+{
+    public class ProductInfo
+    {
+        public string Name { get; set; }
+        public string HomeUrl { get; set; }
+        public string ProductUrl { get; set; }
+        public string ForumUrl { get; set; }
+        public string FAQUrl { get; set; }
+        public string SupportUrl { get; set; }
+        public string StoreUrl { get; set; }
+    }
+
+    public static class ProductService
+    {
+        public static string GetCommProductIdentify(int productId) => "product" + productId;
+
+        public static ProductInfo GetProductInfo(int productId, string lang)
+        {
+            const string home = "https://www.example.com/";
+            return new ProductInfo
+            {
+                Name = "Watermark Remover",
+                HomeUrl = home,
+                ProductUrl = home + "watermark-remover/",
+                ForumUrl = home + "forum/",
+                FAQUrl = home + "faq/",
+                SupportUrl = home + "support/",
+                StoreUrl = home + "store/",
+            };
+        }
+    }
+
+    /// <summary>Stand-in for the ad service: shows nothing.</summary>
+    public static class AdvertisementService
+    {
+        public static void RunActiveExeAsync()
+        {
+            log4net.LogManager.GetLogger(typeof(AdvertisementService)).Info("Advertisement (stand-in): nothing shown.");
+        }
+    }
+}
