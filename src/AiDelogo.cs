@@ -203,8 +203,8 @@ namespace Zenvitor.WatermarkRemover
 
         static class WebServer
         {
-            const string authenticationsUrl = "https://cloud.example/app/aimage/authentications";
-            const string imageWaterMarkerTasksUrl = "https://cloud.example/app/aimage/tasks";
+            static string authenticationsUrl => AppConfig.AiDelogoUrl + "/authentications";
+            static string imageWaterMarkerTasksUrl => AppConfig.AiDelogoUrl + "/tasks";
 
             public class TokenInfo
             {
@@ -408,7 +408,7 @@ namespace Zenvitor.WatermarkRemover
 
                 try
                 {
-                    var path = "https://cloud.example/app/aimage/tasks/" + taskId ;
+                    var path = imageWaterMarkerTasksUrl + "/" + taskId ;
                     var httpWebRequest = (HttpWebRequest)WebRequest.Create(path);
                     httpWebRequest.Method = "GET";
                     httpWebRequest.Accept = "application/json";

@@ -27,6 +27,9 @@ namespace Zenvitor.WatermarkRemover
 
         public static int ConvertConcurrent { get; set; } = 2;
 
+        /// <summary>The address of the cloud service that removes watermarks from pictures.</summary>
+        public static string AiDelogoUrl { get; set; } = "https://cloud.example/app/aimage";
+
         static string CreateUserAppDataPath()
         {
             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zenvitor", "WatermarkRemover");
@@ -44,6 +47,7 @@ namespace Zenvitor.WatermarkRemover
             OutputResolution = ini.Get(Section, nameof(OutputResolution), OutputResolution);
             VideoViewOpenDir = ini.Get(Section, nameof(VideoViewOpenDir), VideoViewOpenDir);
             ConvertConcurrent = ini.Get(Section, nameof(ConvertConcurrent), ConvertConcurrent);
+            AiDelogoUrl = ini.Get(Section, nameof(AiDelogoUrl), AiDelogoUrl);
         }
 
         public static void SaveConfig()
@@ -54,6 +58,7 @@ namespace Zenvitor.WatermarkRemover
             ini.Write(Section, nameof(OutputResolution), OutputResolution);
             ini.Write(Section, nameof(VideoViewOpenDir), VideoViewOpenDir);
             ini.Write(Section, nameof(ConvertConcurrent), ConvertConcurrent);
+            ini.Write(Section, nameof(AiDelogoUrl), AiDelogoUrl);
         }
 
         /// <summary>Kept in the file at once, so that a second start can find the running window.</summary>

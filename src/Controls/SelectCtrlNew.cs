@@ -89,7 +89,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
             if (operElement != null && drawMode == DrawingMode.Rect)
             {
-                if (rectElementOper == RectElementOper.RectElementDeleteOper)
+                if (rectElementOper == RectElementOper.RectElementCloseOper)
                 {
                     RemoveElement(operElement, true);
                     return;

@@ -90,7 +90,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
 
         private void DrawAsLines(Graphics graphics, PointF[] pts, bool isExporting, SizeF size)
         {
-            if (pts.Length < 3)
+            if (pts.Length < 2)
             {
                 return;
             }

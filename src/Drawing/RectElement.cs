@@ -128,7 +128,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
                     {
                         leftAct = Math.Max(0, Math.Min(mouseDownPoint.X, e.X));
                         left = Math.Max(0, Math.Min(mouseDownPoint.X, e.X)) / size.Value.Width;
-                        widthAct = Math.Abs(moveWidth);
+                        widthAct = mouseDownPoint.X - leftAct;
                     }
                     if (moveHeight >= 0)
                     {
@@ -138,7 +138,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
                     {
                         topAct = Math.Max(0, Math.Min(mouseDownPoint.Y, e.Y));
                         top = Math.Max(0, Math.Min(mouseDownPoint.Y, e.Y)) / size.Value.Height;
-                        heightAct = Math.Abs(moveHeight);
+                        heightAct = mouseDownPoint.Y - topAct;
                     }
 
                     width = widthAct / size.Value.Width;

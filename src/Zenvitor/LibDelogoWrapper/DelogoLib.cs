@@ -84,12 +84,15 @@ namespace Zenvitor.LibDelogoWrapper
             BitmapData dataMask = mask.LockBits(
                 new Rectangle(Point.Empty, mask.Size), //LockBits的参数二被处理的矩形区域，若空表示整个图片  
                 ImageLockMode.ReadOnly, //参数三指定图片是读还是写，这里只读不写  
-                PixelFormat.Format8bppIndexed); //参数四指定图片的像素格式  
+                PixelFormat.Format32bppArgb); //The mask is read as 32-bit pixels and handed on as one byte (blue) a pixel
+            var maskPixels = new int[mask.Width * mask.Height];
+            Marshal.Copy(dataMask.Scan0, maskPixels, 0, maskPixels.Length);
+            var maskBytes = GCHandle.Alloc(Array.ConvertAll(maskPixels, p => (byte)p), GCHandleType.Pinned);
 
             try
             {
                 //注【dataOriginal.Scan0,dataOriginal.Scan0】 dst\src指向由用户分配的内存块，存储去水印后的 RGB图像数据
-                WXDelogosRGBAMask(dataOriginal.Scan0, dataOriginal.Scan0, dataMask.Scan0, dataMask.Stride, result.Width, result.Height);
+                WXDelogosRGBAMask(dataOriginal.Scan0, dataOriginal.Scan0, maskBytes.AddrOfPinnedObject(), mask.Width, result.Width, result.Height);
             }
             catch (Exception ex)
             {
@@ -99,6 +102,7 @@ namespace Zenvitor.LibDelogoWrapper
             {
                 result.UnlockBits(dataOriginal);//解锁位图  
                 mask.UnlockBits(dataMask);
+                maskBytes.Free();
             }
 
             return result;
