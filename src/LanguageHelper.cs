@@ -42,7 +42,7 @@ namespace Zenvitor.WatermarkRemover
 
         static Dictionary<string, string> ReadFile(string lang)
         {
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lang", lang + ".txt");
+            string file = Path.Combine(Path.GetDirectoryName(typeof(LangEx).Assembly.Location), "Lang", lang + ".txt");
             if (string.IsNullOrEmpty(lang) || !File.Exists(file)) return null;
             var table = new Dictionary<string, string>();
             foreach (var line in File.ReadAllLines(file))
