@@ -16,6 +16,13 @@ namespace Zenvitor.WatermarkRemover
     {
         private System.ComponentModel.IContainer components;
 
+        /// <summary>
+        /// Whether the window system composed the last bitmap. Where it has no layered windows
+        /// (X11), the form paints that bitmap itself.
+        /// </summary>
+        private bool layered;
+        private Bitmap unlayeredBitmap;
+
         #region ctor
 
         public LayeredForm()
@@ -41,7 +48,7 @@ namespace Zenvitor.WatermarkRemover
 
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == (int)Win32.WindowsMessages.WM_PAINT && m.Msg == (int)Win32.WindowsMessages.WM_NCPAINT)
+            if ((m.Msg == (int)Win32.WindowsMessages.WM_PAINT || m.Msg == (int)Win32.WindowsMessages.WM_NCPAINT) && layered)
             {
                 m.Result = IntPtr.Zero;
             }
@@ -88,7 +95,7 @@ namespace Zenvitor.WatermarkRemover
                 pblend.SourceConstantAlpha = byte.Parse("255");   //0到255表示透明度,255为不透明
                 pblend.AlphaFormat = (int)Win32.AlphaFormatType.AC_SRC_ALPHA;  //设置为Alpha格式,在这里表示逐象素Alpha值
                 pblend.BlendFlags = 0;
-                Win32.UpdateLayeredWindow(this.Handle, tmpHDCDesktop, ref pptDst, ref psize, tmpMemDC, ref pptSrc, 0, ref pblend, (int)Win32.UpdateLayeredWindowType.ULW_ALPHA);  //更新窗体当前的DC合成后的位图
+                layered = Win32.UpdateLayeredWindow(this.Handle, tmpHDCDesktop, ref pptDst, ref psize, tmpMemDC, ref pptSrc, 0, ref pblend, (int)Win32.UpdateLayeredWindowType.ULW_ALPHA);  //更新窗体当前的DC合成后的位图
             }
             finally
             {
@@ -103,6 +110,14 @@ namespace Zenvitor.WatermarkRemover
                 Win32.ReleaseDC(IntPtr.Zero, tmpHDCDesktop);
                 Win32.DeleteDC(tmpMemDC);
             }
+            unlayeredBitmap = layered ? null : bitmap;
+            if (!layered) Invalidate();
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (unlayeredBitmap != null) e.Graphics.DrawImage(unlayeredBitmap, 0, 0);
         }
 
         /// <summary>

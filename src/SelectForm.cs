@@ -211,7 +211,7 @@ namespace Zenvitor.WatermarkRemover
 
             UpdateWindowShow();
 
-            SelectorChanged();
+            SelectorChanged?.Invoke();
         }
 
         protected override void OnMouseMove(MouseEventArgs e)

@@ -14,7 +14,7 @@ namespace Zenvitor.WatermarkRemover
             {
                 foreach (var part in parts)
                 {
-                    ms = ms * 60 * 1000 + (long)(double.Parse(part, CultureInfo.InvariantCulture) * 1000);
+                    ms = ms * 60 + (long)Math.Round(double.Parse(part, CultureInfo.InvariantCulture) * 1000);
                 }
                 return ms;
             }
