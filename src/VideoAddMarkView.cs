@@ -21,7 +21,7 @@ namespace Zenvitor.WatermarkRemover
 {
     public class VideoAddMarkView : UserControl
     {
-        private ILog log = LogManager.GetLogger(typeof(VideoView));
+        private ILog log = LogManager.GetLogger(typeof(VideoAddMarkView));
         private ConcurrentDictionary<string, Image> videoImgList = new ConcurrentDictionary<string, Image>();
         private IntPtr convertID = IntPtr.Zero;
         private bool isLastConvertItem = false;
@@ -118,7 +118,7 @@ namespace Zenvitor.WatermarkRemover
         public void Undo()
         {
             var undoMarker = GetShowingCtrl()?.Undo();
-            if (undoMarker != null && undoMarker.IsApplyAllChecked)
+            if (undoMarker != null && undoMarker.IsApplyAllChecked && !GetShowingCtrl().GetMarkers().Contains(undoMarker))
             {
                 foreach (var item in videoShowCtrls)
                 {

@@ -92,6 +92,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 transProgressBar.PercentValue = marker.Transparency;
                 rotateBar.PercentValue = marker.RotateDegree;
                 ckBoxApplyAll.Checked = marker.IsApplyAllChecked;
+                sudoku.SudokuLocation = marker.SudokuLocation;
                 rbtnSudoku.Checked = marker.IsSudokuChosen;
                 rbtnTile.Checked = marker.IsTileLayout;
                 rbtnCustom.Checked = !marker.IsSudokuChosen && !marker.IsTileLayout;

@@ -97,7 +97,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             {
                 Marker marker = markers[i];
 
-                if (marker.ButtonCloseRect.Contains(e.Location))
+                if (marker.IsSelected && marker.ButtonCloseRect.Contains(e.Location))
                 {
                     RemoveMarker(marker, true);
                     mouseDownMarker = null;
