@@ -16,6 +16,7 @@ namespace Zenvitor.WatermarkRemover
         public static Form Instance => instance ?? (instance = new MainForm());
 
         private readonly Button btnConvert = new Button();
+        private readonly VideoAddMarkView view = new VideoAddMarkView { Dock = DockStyle.Fill };
 
         public MainForm()
         {
@@ -29,7 +30,12 @@ namespace Zenvitor.WatermarkRemover
             btnConvert.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             btnConvert.Location = new Point(ClientSize.Width - btnConvert.Width - 12, ClientSize.Height - btnConvert.Height - 8);
             btnConvert.Click += OnConvertClicked;
+            btnConvert.Enabled = false;
             Controls.Add(btnConvert);
+            Controls.Add(view);
+
+            view.ConvertValidChanged += () => btnConvert.Enabled = view.ConvertValid;
+            view.IsConvertingChanged += OnLanguageChanged;
 
             OnLanguageChanged();
             LanguageHelper.LanguageChanged += OnLanguageChanged;
@@ -37,11 +43,26 @@ namespace Zenvitor.WatermarkRemover
 
         private void OnLanguageChanged()
         {
-            btnConvert.Text = LangEx.Get("Start");
+            btnConvert.Text = LangEx.Get(view.IsConverting ? "Stop" : "Start");
         }
 
         private void OnConvertClicked(object sender, EventArgs e)
         {
+            if (view.IsConverting) view.StopConvert();
+            else view.StartConvert();
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (e.Control && e.KeyCode == Keys.Z) view.Undo();
+            else if (e.Control && e.KeyCode == Keys.Y) view.Redo();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            view.UploadBehaviorData();
+            base.OnFormClosing(e);
         }
 
         protected override void OnHandleCreated(EventArgs e)
