@@ -52,11 +52,12 @@ namespace Zenvitor.WatermarkRemover
             else view.StartConvert();
         }
 
-        protected override void OnKeyDown(KeyEventArgs e)
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            base.OnKeyDown(e);
-            if (e.Control && e.KeyCode == Keys.Z) view.Undo();
-            else if (e.Control && e.KeyCode == Keys.Y) view.Redo();
+            if (keyData == (Keys.Control | Keys.Z)) view.Undo();
+            else if (keyData == (Keys.Control | Keys.Y)) view.Redo();
+            else return base.ProcessCmdKey(ref msg, keyData);
+            return true;
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)

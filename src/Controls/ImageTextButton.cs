@@ -45,11 +45,9 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         protected override void UpdateWidth()
         {
-            using (Graphics g = this.CreateGraphics())
-            {
-                Size s = g.MeasureString(titleText, this.Font, 1000, StrFormat.VCenteredHLeft).ToSize();
-                this.Width = spacing + this.ImageSize.Width + spacing + s.Width;
-            }
+            // Measured without a window handle: one made before the parent's is left outside it under Mono.
+            Size s = TextRenderer.MeasureText(titleText, this.Font);
+            this.Width = spacing + this.ImageSize.Width + spacing + s.Width;
             Invalidate();
         }
 

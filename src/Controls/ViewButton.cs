@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -40,7 +41,8 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         protected override Rectangle GetImageRect()
         {
-            int top = (Height - ImageSize.Height - ImageTextSpacing - Font.Height) / 2;
+            int textHeight = TextRenderer.MeasureText(Title, Font, new Size(Width, 0), TextFormatFlags.WordBreak).Height;
+            int top = Math.Max(0, (Height - ImageSize.Height - ImageTextSpacing - textHeight) / 2);
             return new Rectangle((Width - ImageSize.Width) / 2, top, ImageSize.Width, ImageSize.Height);
         }
 
