@@ -20,13 +20,13 @@ namespace Zenvitor.WatermarkRemover.Tests
         static readonly string dir = Path.Combine(Path.GetTempPath(), "wr-video-screen-tests");
 
         /// <summary>A short, small test video made by ffmpeg.</summary>
-        static string Video(string name, int width, int height)
+        static string Video(string name, int width, int height, int seconds = 2)
         {
             Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, name + ".mp4");
             if (!File.Exists(file))
             {
-                var p = Process.Start(new ProcessStartInfo("ffmpeg", $"-y -loglevel error -f lavfi -i testsrc=size={width}x{height}:rate=10 -t 2 -pix_fmt yuv420p \"{file}\"") { UseShellExecute = false });
+                var p = Process.Start(new ProcessStartInfo("ffmpeg", $"-y -loglevel error -f lavfi -i testsrc=size={width}x{height}:rate=10 -t {seconds} -pix_fmt yuv420p \"{file}\"") { UseShellExecute = false });
                 p.WaitForExit();
             }
             return file;
@@ -143,7 +143,7 @@ namespace Zenvitor.WatermarkRemover.Tests
             Call(markCtrl, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, close.X + close.Width / 2, close.Y + close.Height / 2, 0));
         }
 
-        static void Key(MainForm form, Keys keys) => Call(form, "OnKeyDown", new KeyEventArgs(keys));
+        static void Key(MainForm form, Keys keys) => Call(form, "ProcessCmdKey", new Message(), keys);
 
         /// <summary>Closes the next message box that opens and hands back its text.</summary>
         static Func<string> CloseNextMessage()
@@ -386,6 +386,55 @@ namespace Zenvitor.WatermarkRemover.Tests
                 Assert.Equal(LangEx.Get("TrialLimits5"), message());
                 Assert.Equal(App.MaxSelectorNum, Showing(view).GetElementCounts());
             });
+        }
+
+        [Fact]
+        public void PreviewPlaysPausesAndSeeks()
+        {
+            OnScreen((form, view) =>
+            {
+                Drop(view, 1, Video("long", 160, 120, 10));
+                var ctrl = Showing(view);
+                Click(ctrl, "btnPlay_Click");
+                var list = Get<ThumbnailList>(view, "thumbnailList");
+                WaitFor(() => ctrl.IsPlaying && Get<Image>(ctrl, "playingFrame") != null && !list.Enabled);
+                Assert.False(Get<Button>(form, "btnConvert").Enabled);
+
+                Click(ctrl, "btnPlay_Click");
+                WaitFor(() => !ctrl.IsPlaying && list.Enabled);
+
+                var bar = Get<PlayerProgressBar>(ctrl, "progressBar");
+                Call(bar, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, bar.Width * 8 / 10, bar.Height / 2, 0));
+                var player = Get<WXFFMPEG.VideoPlayer>(ctrl, "player");
+                WaitFor(() => player.CurPlayTime >= 7000);
+                Assert.False(ctrl.IsPlaying);
+            });
+        }
+
+        [Fact]
+        public void StartButtonConvertsTheMarkedVideos()
+        {
+            string outputDir = AppConfig.OutputDir;
+            AppConfig.OutputDir = Path.Combine(dir, "out");
+            try
+            {
+                OnScreen((form, view) =>
+                {
+                    string a = Video("a", 160, 120);
+                    Drop(view, 1, a);
+                    AddText(view, "Burnt in");
+                    var message = CloseNextMessage();
+                    Get<Button>(form, "btnConvert").PerformClick();
+                    WaitFor(() => message() != null, 60000);
+                    Assert.Equal(LangEx.Get("ConvertFinished"), message());
+                    Assert.True(File.Exists(Path.Combine(AppConfig.OutputDir, "a.mp4")));
+                    Assert.Equal("Start", Get<Button>(form, "btnConvert").Text);
+                });
+            }
+            finally
+            {
+                AppConfig.OutputDir = outputDir;
+            }
         }
     }
 }
