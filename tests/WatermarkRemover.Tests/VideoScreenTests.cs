@@ -416,6 +416,7 @@ namespace Zenvitor.WatermarkRemover.Tests
         {
             string outputDir = AppConfig.OutputDir;
             AppConfig.OutputDir = Path.Combine(dir, "out");
+            if (Directory.Exists(AppConfig.OutputDir)) Directory.Delete(AppConfig.OutputDir, true);
             try
             {
                 OnScreen((form, view) =>
