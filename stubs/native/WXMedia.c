@@ -277,7 +277,9 @@ static void *play_loop(void *arg)
             base = p->pos, n = 0, show = 1, have = 0, due = now_ms();
         }
         if (!show && p->state != PLAY) {
+            if (!have) end_decoder(p, &fd);   /* no decoder idles; playing on starts a new one */
             pthread_cond_wait(&p->cond, &p->lock);
+            if (fd < 0 && p->state == PLAY && p->pos < p->m.duration) p->seek = 1;
             due = now_ms();
             continue;
         }
