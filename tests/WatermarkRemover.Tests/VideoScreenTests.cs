@@ -437,5 +437,32 @@ namespace Zenvitor.WatermarkRemover.Tests
                 AppConfig.OutputDir = outputDir;
             }
         }
+
+        [Fact]
+        public void StopDuringAConversionStopsItAndClearsTheThumbnailsResult()
+        {
+            string outputDir = AppConfig.OutputDir;
+            AppConfig.OutputDir = Path.Combine(dir, "out-stop");
+            try
+            {
+                OnScreen((form, view) =>
+                {
+                    Drop(view, 1, Video("stop", 640, 360, 100));
+                    AddText(view, "Stopped");
+                    var button = Get<Button>(form, "btnConvert");
+                    button.PerformClick();
+                    var thumbnail = Get<List<KeyValuePair<string, ThumbnailsCtrl>>>(Get<ThumbnailList>(view, "thumbnailList"), "list")[0].Value;
+                    WaitFor(() => !string.IsNullOrEmpty(thumbnail.Progress), 60000);
+                    Assert.Equal("Stop", button.Text);
+                    button.PerformClick();
+                    WaitFor(() => !view.IsConverting && thumbnail.Progress == "", 60000);
+                    Assert.False(File.Exists(Path.Combine(AppConfig.OutputDir, "stop.mp4")));
+                });
+            }
+            finally
+            {
+                AppConfig.OutputDir = outputDir;
+            }
+        }
     }
 }
