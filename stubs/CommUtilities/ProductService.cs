@@ -1,15 +1,10 @@
 // Stand-in for the maker's product catalogue service and ad launcher (Zenvitor.CommUtilities): fixed product data, no ads.
 namespace Zenvitor.CommUtilities
 {
-    public class ProductInfo
+    /// <summary>A product's links, as the native library takes them, and its name.</summary>
+    public class ProductInfo : Native.Common.CommProductInfo
     {
         public string Name { get; set; }
-        public string HomeUrl { get; set; }
-        public string ProductUrl { get; set; }
-        public string ForumUrl { get; set; }
-        public string FAQUrl { get; set; }
-        public string SupportUrl { get; set; }
-        public string StoreUrl { get; set; }
     }
 
     public static class ProductService
