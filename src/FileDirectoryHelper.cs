@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -47,12 +48,17 @@ namespace Zenvitor.WatermarkRemover
 
     static class FileNameHelper
     {
-        /// <summary>A path for the converted copy of file in AppConfig.OutputDir that no file has yet.</summary>
+        static readonly HashSet<string> takenPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// A path for the converted copy of file in AppConfig.OutputDir that no file has yet and no
+        /// earlier call has given.
+        /// </summary>
         public static string GetOutputFilePath(string file, string ext)
         {
             string name = Path.GetFileNameWithoutExtension(file);
             string path = Path.Combine(AppConfig.OutputDir, name + "." + ext);
-            for (int i = 1; File.Exists(path); i++)
+            for (int i = 1; File.Exists(path) || !takenPaths.Add(path); i++)
             {
                 path = Path.Combine(AppConfig.OutputDir, string.Format("{0}({1}).{2}", name, i, ext));
             }

@@ -48,7 +48,7 @@ namespace Zenvitor.WatermarkRemover
 
         protected override void WndProc(ref Message m)
         {
-            if ((m.Msg == (int)Win32.WindowsMessages.WM_PAINT || m.Msg == (int)Win32.WindowsMessages.WM_NCPAINT) && layered)
+            if (m.Msg == (int)Win32.WindowsMessages.WM_PAINT && m.Msg == (int)Win32.WindowsMessages.WM_NCPAINT)
             {
                 m.Result = IntPtr.Zero;
             }

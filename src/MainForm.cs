@@ -54,6 +54,7 @@ namespace Zenvitor.WatermarkRemover
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
+            if (FromHandle(msg.HWnd) is TextBoxBase) return base.ProcessCmdKey(ref msg, keyData);
             if (keyData == (Keys.Control | Keys.Z)) view.Undo();
             else if (keyData == (Keys.Control | Keys.Y)) view.Redo();
             else return base.ProcessCmdKey(ref msg, keyData);

@@ -211,7 +211,7 @@ namespace Zenvitor.WatermarkRemover
 
             UpdateWindowShow();
 
-            SelectorChanged?.Invoke();
+            SelectorChanged();
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
@@ -232,7 +232,7 @@ namespace Zenvitor.WatermarkRemover
                 else
                 {
                     creatingSelector.Left = (float)Math.Max(0, Math.Min(mouseDownPos.X, e.X)) / this.Width;
-                    creatingSelector.Width = (float)Math.Abs(diffX) / this.Width;
+                    creatingSelector.Width = (float)(mouseDownPos.X - Math.Max(0, e.X)) / this.Width;
                 }
                 if (diffY >= 0)
                 {
@@ -241,7 +241,7 @@ namespace Zenvitor.WatermarkRemover
                 else
                 {
                     creatingSelector.Top = (float)Math.Max(0, Math.Min(mouseDownPos.Y, e.Y)) / this.Height;
-                    creatingSelector.Height = (float)Math.Abs(diffY) / this.Height;
+                    creatingSelector.Height = (float)(mouseDownPos.Y - Math.Max(0, e.Y)) / this.Height;
                 }
 
                 UpdateWindowShow();

@@ -147,7 +147,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 else
                 {
                     creatingSelector.Left = (float)Math.Max(0, Math.Min(mouseDownPos.X, e.X)) / Width;
-                    creatingSelector.Width = (float)Math.Abs(offsetX) / Width;
+                    creatingSelector.Width = (float)(mouseDownPos.X - Math.Max(0, e.X)) / Width;
                 }
                 if (offsetY >= 0)
                 {
@@ -156,7 +156,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 else
                 {
                     creatingSelector.Top = (float)Math.Max(0, Math.Min(mouseDownPos.Y, e.Y)) / Height;
-                    creatingSelector.Height = (float)Math.Abs(offsetY) / Height;
+                    creatingSelector.Height = (float)(mouseDownPos.Y - Math.Max(0, e.Y)) / Height;
                 }
                 Invalidate();
             }

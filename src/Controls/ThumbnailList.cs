@@ -123,7 +123,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 return;//没有找到文件，不做后续处理
             }
             var listCtrl = list[index].Value;
-            var listCtrlNext = listCtrl != selectedThumbnailCtrl ? selectedThumbnailCtrl : list.Count == 1 ? null :
+            var listCtrlNext = list.Count == 1 ? null :
                                     index > 0 ? list[index - 1].Value : list[1].Value;
 
             list.RemoveAt(index);

@@ -8,12 +8,18 @@ namespace Zenvitor.WatermarkRemover.WXFFMPEG
 {
     /// <summary>
     /// Burns the marks of AddMarkData into the frames of SrcFile from StartTime to EndTime and
-    /// writes them, with the sound, to DstFile. StartConvert returns at once; the work and the
-    /// events run on a worker thread. StopConvert and Dispose do not wait for it.
+    /// writes them, with the sound, to DstFile. StartConvert draws the marks picture, on the calling
+    /// thread since copies of a mark share one Image, and returns; the work and the events run on a
+    /// worker thread. StopConvert and Dispose do not wait for it.
     /// </summary>
     internal class VideoConverter : IDisposable
     {
         private log4net.ILog log = log4net.LogManager.GetLogger(typeof(VideoConverter));
+        /// <summary>
+        /// Ends of conversions are told one at a time, each after its state is set, so that only the
+        /// last one to end sees all of them ended.
+        /// </summary>
+        private static readonly object endLock = new object();
         private volatile bool stopping;
         private WXFfmpegOnProgress progressCallback;
 
@@ -57,7 +63,17 @@ namespace Zenvitor.WatermarkRemover.WXFFMPEG
             }
             stopping = false;
             State = ConvertState.Coverting;
-            Task.Factory.StartNew(Convert);
+            string markFile = null;
+            Exception exportError = null;
+            try
+            {
+                markFile = ExportMarks();
+            }
+            catch (Exception ex)
+            {
+                exportError = ex;
+            }
+            Task.Factory.StartNew(() => Convert(markFile, exportError));
         }
 
         public void StopConvert()
@@ -65,13 +81,15 @@ namespace Zenvitor.WatermarkRemover.WXFFMPEG
             stopping = true;
         }
 
-        private void Convert()
+        private void Convert(string markFile, Exception exportError)
         {
-            string markFile = null;
             int ret = 1;
             try
             {
-                markFile = ExportMarks();
+                if (exportError != null)
+                {
+                    throw exportError;
+                }
                 if (!stopping)
                 {
                     ret = WXMediaLib.WXFfmpegOverlay(SrcFile, markFile, DstFile, StartTime, EndTime, progressCallback);
@@ -88,8 +106,11 @@ namespace Zenvitor.WatermarkRemover.WXFFMPEG
             {
                 FileDirectoryHelper.TryDelFile(markFile);
             }
-            State = ret == 0 ? ConvertState.Completed : ret == 1 ? ConvertState.Stopped : ConvertState.Errored;
-            ConvertStateChanged(this);
+            lock (endLock)
+            {
+                State = ret == 0 ? ConvertState.Completed : ret == 1 ? ConvertState.Stopped : ConvertState.Errored;
+                ConvertStateChanged(this);
+            }
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the maker's common native UI library (Zenvitor.CommUtilities.Native): it keeps what it is given and shows nothing.
+// Stand-in for the maker's common native UI library (Zenvitor.CommUtilities.Native): it takes what it is given and shows nothing.
 using System.Drawing;
 using Zenvitor.CommUtilities.Native.Common;
 
@@ -6,22 +6,11 @@ namespace Zenvitor.CommUtilities.Native
 {
     public static class CommNative
     {
-        public static CommAppInfo AppInfo { get; private set; }
-        public static CommProductInfo ProductInfo { get; private set; }
-        public static string Language { get; private set; }
+        public static void Init(CommAppInfo appInfo, CommProductInfo productInfo, CommWindowInfo windowInfo) { }
 
-        public static void Init(CommAppInfo appInfo, CommProductInfo productInfo, CommWindowInfo windowInfo)
-        {
-            AppInfo = appInfo;
-            ProductInfo = productInfo;
-        }
+        public static void UpdateProductInfo(CommProductInfo productInfo, string lang, string appName) { }
 
-        public static void UpdateProductInfo(CommProductInfo productInfo, string lang, string appName)
-        {
-            ProductInfo = productInfo;
-        }
-
-        public static void UpdateLanguage(string lang) => Language = lang;
+        public static void UpdateLanguage(string lang) { }
 
         public static void Dispose() { }
     }

@@ -8,7 +8,7 @@ namespace Zenvitor.CommUtilities
     {
         static FileStream lockFile;
 
-        public static string LockFilePath { get; set; } = Path.Combine(
+        public static string LockFilePath { get; } = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zenvitor", "WatermarkRemover", "instance.lock");
 
         public static bool CreateMutex()

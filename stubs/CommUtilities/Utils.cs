@@ -1,7 +1,5 @@
 // Stand-in for the maker's common library Zenvitor.CommUtilities (not available): Utils, only the members the program calls.
-using System;
 using System.IO;
-using System.Text;
 
 namespace Zenvitor.CommUtilities
 {
@@ -15,17 +13,6 @@ namespace Zenvitor.CommUtilities
                     Directory.CreateDirectory(path);
             }
             catch { }
-        }
-
-        public static string MD5(string text, int len)
-        {
-            using (var md5 = System.Security.Cryptography.MD5.Create())
-            {
-                var sb = new StringBuilder();
-                foreach (var b in md5.ComputeHash(Encoding.UTF8.GetBytes(text ?? "")))
-                    sb.Append(b.ToString("x2"));
-                return sb.ToString().Substring(0, Math.Min(len, sb.Length));
-            }
         }
     }
 }

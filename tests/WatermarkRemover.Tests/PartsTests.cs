@@ -50,21 +50,22 @@ namespace Zenvitor.WatermarkRemover.Tests
         [Fact]
         public void RectangleDrawnByMouseOnSelectFormAndSelectCtrlComesBackFromGetSelectorRects()
         {
-            var expected = new RectangleF(0.1f, 0.2f, 0.5f, 0.4f);
+            // Drawn up and left past the corner: the region ends at the edge.
+            var expected = new RectangleF(0, 0, 0.6f, 0.6f);
             using (var ctrl = new SelectCtrl { Size = new Size(200, 100) })
             {
-                Drag(ctrl, new Point(20, 20), new Point(120, 60));
+                Drag(ctrl, new Point(120, 60), new Point(-30, -10));
                 Drag(ctrl, new Point(150, 10), new Point(152, 12));
                 Assert.Equal(new[] { expected }, ctrl.GetSelectorRects());
             }
 
             RunSta(() =>
             {
-                using (var form = new SelectForm { StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(10, 10, 200, 100) })
+                using (var form = new SelectForm { StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(10, 10, 200, 100), SelectorChanged = () => { } })
                 {
                     form.Show();
                     Application.DoEvents();
-                    Drag(form, new Point(20, 20), new Point(120, 60));
+                    Drag(form, new Point(120, 60), new Point(-30, -10));
                     Drag(form, new Point(150, 10), new Point(152, 12));
                     Assert.Equal(new[] { expected }, form.GetSelectorRects());
                     using (var shown = form.GetBufferedBitmap())
@@ -75,7 +76,7 @@ namespace Zenvitor.WatermarkRemover.Tests
 
                     int changes = 0;
                     form.SelectorChanged = () => changes++;
-                    var button = new Point(120 - 8 - 4, 20 + 4); // on the red X at the top right
+                    var button = new Point(120 - 8 - 4, 4); // on the red X at the top right
                     Drag(form, button, button);
                     Assert.Empty(form.GetSelectorRects());
                     Assert.Equal(1, changes);

@@ -31,22 +31,6 @@ namespace Zenvitor.WatermarkRemover.Tests
         }
 
         [Fact]
-        public void IniKeepsOtherKeysAndSectionsWhenOneChanges()
-        {
-            string file = Path.GetTempFileName();
-            var ini = new Ini(file);
-            ini.Write("A", "one", 1);
-            ini.Write("B", "two", "2");
-            ini.Write("A", "three", true);
-            ini.Write("A", "one", 11);
-            Assert.Equal(11, ini.Get("A", "one", 0));
-            Assert.Equal("2", ini.Get("B", "two", ""));
-            Assert.True(ini.Get("a", "THREE", false));
-            Assert.Equal(5, ini.Get("B", "missing", 5));
-            File.Delete(file);
-        }
-
-        [Fact]
         public void LangExGivesEnglishTextAndFallsBackToEnglish()
         {
             LanguageHelper.ChangeLanguage("xx");

@@ -22,8 +22,8 @@ namespace Zenvitor.WatermarkRemover.Tests
         /// <summary>A short, small test video made by ffmpeg.</summary>
         static string Video(string name, int width, int height, int seconds = 2)
         {
-            Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, name + ".mp4");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
             if (!File.Exists(file))
             {
                 var p = Process.Start(new ProcessStartInfo("ffmpeg", $"-y -loglevel error -f lavfi -i testsrc=size={width}x{height}:rate=10 -t {seconds} -pix_fmt yuv420p \"{file}\"") { UseShellExecute = false });
@@ -143,7 +143,16 @@ namespace Zenvitor.WatermarkRemover.Tests
             Call(markCtrl, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, close.X + close.Width / 2, close.Y + close.Height / 2, 0));
         }
 
-        static void Key(MainForm form, Keys keys) => Call(form, "ProcessCmdKey", new Message(), keys);
+        /// <summary>Hands the key to the main window as if the control had the focus (none: the video).</summary>
+        static void Key(MainForm form, Keys keys, Control focused = null) =>
+            Call(form, "ProcessCmdKey", Message.Create(focused?.Handle ?? IntPtr.Zero, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero), keys);
+
+        static WXFFMPEG.VideoInfo Output(string name)
+        {
+            var info = new WXFFMPEG.VideoInfo(Path.Combine(AppConfig.OutputDir, name));
+            info.Initialize();
+            return info;
+        }
 
         /// <summary>Closes the next message box that opens and hands back its text.</summary>
         static Func<string> CloseNextMessage()
@@ -335,6 +344,18 @@ namespace Zenvitor.WatermarkRemover.Tests
         }
 
         [Fact]
+        public void CtrlZInTheTextBoxIsLeftToTheBox()
+        {
+            OnScreen((form, view) =>
+            {
+                Drop(view, 1, Video("a", 160, 120));
+                var marker = AddText(view, "TYPO");
+                Key(form, Keys.Control | Keys.Z, Get<TextBox>(TextOps(view), "txtContent"));
+                Assert.Same(marker, Showing(view).GetMarkers().Single());
+            });
+        }
+
+        [Fact]
         public void ApplyAllCopiesTheCheckedMarkToEveryVideoAndUndoTakesTheCopiesBack()
         {
             OnScreen((form, view) =>
@@ -421,15 +442,43 @@ namespace Zenvitor.WatermarkRemover.Tests
             {
                 OnScreen((form, view) =>
                 {
-                    string a = Video("a", 160, 120);
-                    Drop(view, 1, a);
+                    Drop(view, 2, Video("a", 160, 120), Video("long", 64, 48, 210));
                     AddText(view, "Burnt in");
+                    Get<CheckBox>(TextOps(view), "ckBoxApplyAll").Checked = true;
+                    var message = CloseNextMessage();
+                    Get<Button>(form, "btnConvert").PerformClick();
+                    WaitFor(() => message() != null, 120000);
+                    Assert.Equal(LangEx.Get("ConvertFinished"), message());
+                    Assert.Equal("Start", Get<Button>(form, "btnConvert").Text);
+                    // A trial converts 30 % of each video, at most 60 s.
+                    using (var info = Output("a.mp4")) Assert.InRange(info.Duration, 500, 700);
+                    using (var info = Output("long.mp4")) Assert.InRange(info.Duration, 59900, 60100);
+                });
+            }
+            finally
+            {
+                AppConfig.OutputDir = outputDir;
+            }
+        }
+
+        [Fact]
+        public void SameNamedVideosConvertIntoTwoFiles()
+        {
+            string outputDir = AppConfig.OutputDir;
+            AppConfig.OutputDir = Path.Combine(dir, "out-same-name");
+            if (Directory.Exists(AppConfig.OutputDir)) Directory.Delete(AppConfig.OutputDir, true);
+            try
+            {
+                OnScreen((form, view) =>
+                {
+                    Drop(view, 2, Video("videos-1/b", 160, 120), Video("videos-2/b", 96, 96));
+                    AddText(view, "Both");
+                    Get<CheckBox>(TextOps(view), "ckBoxApplyAll").Checked = true;
                     var message = CloseNextMessage();
                     Get<Button>(form, "btnConvert").PerformClick();
                     WaitFor(() => message() != null, 60000);
-                    Assert.Equal(LangEx.Get("ConvertFinished"), message());
-                    Assert.True(File.Exists(Path.Combine(AppConfig.OutputDir, "a.mp4")));
-                    Assert.Equal("Start", Get<Button>(form, "btnConvert").Text);
+                    var sizes = new[] { "b.mp4", "b(1).mp4" }.Select(f => { using (var info = Output(f)) return new Size(info.VideoImageWidth, info.VideoImageHeight); });
+                    Assert.Equal(new[] { new Size(96, 96), new Size(160, 120) }, sizes.OrderBy(z => z.Width));
                 });
             }
             finally
