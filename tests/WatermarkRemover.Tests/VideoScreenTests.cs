@@ -432,86 +432,74 @@ namespace Zenvitor.WatermarkRemover.Tests
             });
         }
 
-        [Fact]
-        public void StartButtonConvertsTheMarkedVideos()
+        /// <summary>Shows the main window with the output folder set to an empty folder of its own.</summary>
+        static void OnScreenWithOutputDir(string name, Action<MainForm, VideoAddMarkView> body)
         {
             string outputDir = AppConfig.OutputDir;
-            AppConfig.OutputDir = Path.Combine(dir, "out");
+            AppConfig.OutputDir = Path.Combine(dir, name);
             if (Directory.Exists(AppConfig.OutputDir)) Directory.Delete(AppConfig.OutputDir, true);
             try
             {
-                OnScreen((form, view) =>
-                {
-                    Drop(view, 2, Video("a", 160, 120), Video("long", 64, 48, 210));
-                    AddText(view, "Burnt in");
-                    Get<CheckBox>(TextOps(view), "ckBoxApplyAll").Checked = true;
-                    var message = CloseNextMessage();
-                    Get<Button>(form, "btnConvert").PerformClick();
-                    WaitFor(() => message() != null, 120000);
-                    Assert.Equal(LangEx.Get("ConvertFinished"), message());
-                    Assert.Equal("Start", Get<Button>(form, "btnConvert").Text);
-                    // A trial converts 30 % of each video, at most 60 s.
-                    using (var info = Output("a.mp4")) Assert.InRange(info.Duration, 500, 700);
-                    using (var info = Output("long.mp4")) Assert.InRange(info.Duration, 59900, 60100);
-                });
+                OnScreen(body);
             }
             finally
             {
                 AppConfig.OutputDir = outputDir;
             }
+        }
+
+        /// <summary>Drops the videos, puts one text mark on all of them, presses Start and hands back the closing message.</summary>
+        static string ConvertWithMarkOnAll(MainForm form, VideoAddMarkView view, params string[] videos)
+        {
+            Drop(view, videos.Length, videos);
+            AddText(view, "Burnt in");
+            Get<CheckBox>(TextOps(view), "ckBoxApplyAll").Checked = true;
+            var message = CloseNextMessage();
+            Get<Button>(form, "btnConvert").PerformClick();
+            WaitFor(() => message() != null, 60000);
+            return message();
+        }
+
+        [Fact]
+        public void StartButtonConvertsTheMarkedVideos()
+        {
+            OnScreenWithOutputDir("out", (form, view) =>
+            {
+                Assert.Equal(LangEx.Get("ConvertFinished"), ConvertWithMarkOnAll(form, view, Video("a", 160, 120), Video("long", 64, 48, 210)));
+                Assert.Equal("Start", Get<Button>(form, "btnConvert").Text);
+                // A trial converts 30 % of each video, at most 60 s.
+                using (var info = Output("a.mp4")) Assert.InRange(info.Duration, 500, 700);
+                using (var info = Output("long.mp4")) Assert.InRange(info.Duration, 59900, 60100);
+            });
         }
 
         [Fact]
         public void SameNamedVideosConvertIntoTwoFiles()
         {
-            string outputDir = AppConfig.OutputDir;
-            AppConfig.OutputDir = Path.Combine(dir, "out-same-name");
-            if (Directory.Exists(AppConfig.OutputDir)) Directory.Delete(AppConfig.OutputDir, true);
-            try
+            OnScreenWithOutputDir("out-same-name", (form, view) =>
             {
-                OnScreen((form, view) =>
-                {
-                    Drop(view, 2, Video("videos-1/b", 160, 120), Video("videos-2/b", 96, 96));
-                    AddText(view, "Both");
-                    Get<CheckBox>(TextOps(view), "ckBoxApplyAll").Checked = true;
-                    var message = CloseNextMessage();
-                    Get<Button>(form, "btnConvert").PerformClick();
-                    WaitFor(() => message() != null, 60000);
-                    var sizes = new[] { "b.mp4", "b(1).mp4" }.Select(f => { using (var info = Output(f)) return new Size(info.VideoImageWidth, info.VideoImageHeight); });
-                    Assert.Equal(new[] { new Size(96, 96), new Size(160, 120) }, sizes.OrderBy(z => z.Width));
-                });
-            }
-            finally
-            {
-                AppConfig.OutputDir = outputDir;
-            }
+                ConvertWithMarkOnAll(form, view, Video("videos-1/b", 160, 120), Video("videos-2/b", 96, 96));
+                var sizes = new[] { "b.mp4", "b(1).mp4" }.Select(f => { using (var info = Output(f)) return new Size(info.VideoImageWidth, info.VideoImageHeight); });
+                Assert.Equal(new[] { new Size(96, 96), new Size(160, 120) }, sizes.OrderBy(z => z.Width));
+            });
         }
 
         [Fact]
         public void StopDuringAConversionStopsItAndClearsTheThumbnailsResult()
         {
-            string outputDir = AppConfig.OutputDir;
-            AppConfig.OutputDir = Path.Combine(dir, "out-stop");
-            try
+            OnScreenWithOutputDir("out-stop", (form, view) =>
             {
-                OnScreen((form, view) =>
-                {
-                    Drop(view, 1, Video("stop", 640, 360, 100));
-                    AddText(view, "Stopped");
-                    var button = Get<Button>(form, "btnConvert");
-                    button.PerformClick();
-                    var thumbnail = Get<List<KeyValuePair<string, ThumbnailsCtrl>>>(Get<ThumbnailList>(view, "thumbnailList"), "list")[0].Value;
-                    WaitFor(() => !string.IsNullOrEmpty(thumbnail.Progress), 60000);
-                    Assert.Equal("Stop", button.Text);
-                    button.PerformClick();
-                    WaitFor(() => !view.IsConverting && thumbnail.Progress == "", 60000);
-                    Assert.False(File.Exists(Path.Combine(AppConfig.OutputDir, "stop.mp4")));
-                });
-            }
-            finally
-            {
-                AppConfig.OutputDir = outputDir;
-            }
+                Drop(view, 1, Video("stop", 640, 360, 100));
+                AddText(view, "Stopped");
+                var button = Get<Button>(form, "btnConvert");
+                button.PerformClick();
+                var thumbnail = Get<List<KeyValuePair<string, ThumbnailsCtrl>>>(Get<ThumbnailList>(view, "thumbnailList"), "list")[0].Value;
+                WaitFor(() => !string.IsNullOrEmpty(thumbnail.Progress), 60000);
+                Assert.Equal("Stop", button.Text);
+                button.PerformClick();
+                WaitFor(() => !view.IsConverting && thumbnail.Progress == "", 60000);
+                Assert.False(File.Exists(Path.Combine(AppConfig.OutputDir, "stop.mp4")));
+            });
         }
     }
 }
