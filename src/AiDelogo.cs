@@ -438,8 +438,9 @@ namespace Zenvitor.WatermarkRemover
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    log.ErrorFormat("Error in querying task: {0}", ex.Message);
                 }
 
                 return false;
@@ -458,6 +459,7 @@ namespace Zenvitor.WatermarkRemover
                     {
                         Stream ms = new MemoryStream();
                         stream.CopyTo(ms);
+                        ms.Position = 0;
                         return new Bitmap(ms);
                     }
                 }
@@ -544,7 +546,7 @@ namespace Zenvitor.WatermarkRemover
                     Endpoint = token.endpoint,
                     ExpiresIn = token.expires_in,
                     SecurityToken = token.security_token,
-                    ObjectName = token.path.audios + Path.GetFileName(Path.GetTempFileName()) + ".png"
+                    ObjectName = token.path.images + Path.GetRandomFileName() + ".png"
                 };
             }
 

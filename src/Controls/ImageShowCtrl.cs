@@ -329,6 +329,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         private void OnIsPreviewChanged()
         {
+            previewImage?.Dispose();
             previewImage = null;
             selectCtrl.Visible = !isPreview;
             if (!isPreview)
@@ -339,18 +340,22 @@ namespace Zenvitor.WatermarkRemover.Controls
             {
                 return;
             }
+            // The worker gets its own copy, so painting or Free on the UI thread never shares it.
+            var source = Image == null ? null : new Bitmap(Image);
             Task.Factory.StartNew(() =>
             {
-                if (Image == null)
+                if (source == null)
                 {
                     return;
                 }
-                var maskImg = GetMaskImage(Image.Size);
+                var maskImg = GetMaskImage(source.Size);
                 if (maskImg == null)
                 {
                     return;
                 }
-                var img = isAI ? AiCreatePreview(maskImg) : LocalCreatePreview(Image as Bitmap, maskImg);
+                var img = isAI ? AiCreatePreview(maskImg) : LocalCreatePreview(source, maskImg);
+                maskImg.Dispose();
+                source.Dispose();
                 this.SafeInvokeCallback(() =>
                 {
                     previewImage = img;

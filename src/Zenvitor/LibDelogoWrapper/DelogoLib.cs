@@ -46,7 +46,7 @@ namespace Zenvitor.LibDelogoWrapper
             {
                 BitmapData dataBitmap = result.LockBits(
                     new Rectangle(Point.Empty, result.Size), //LockBits的参数二被处理的矩形区域，若空表示整个图片  
-                    ImageLockMode.ReadOnly, //参数三指定图片是读还是写，这里只读不写  
+                    ImageLockMode.ReadWrite, //参数三指定图片是读还是写，这里原地读写  
                     result.PixelFormat); //参数四指定图片的像素格式  
                 try
                 {
@@ -78,7 +78,7 @@ namespace Zenvitor.LibDelogoWrapper
             //获取图片
             BitmapData dataOriginal = result.LockBits(
                 new Rectangle(Point.Empty, result.Size), //LockBits的参数二被处理的矩形区域，若空表示整个图片  
-                ImageLockMode.ReadOnly, //参数三指定图片是读还是写，这里只读不写  
+                ImageLockMode.ReadWrite, //参数三指定图片是读还是写，这里原地读写  
                 result.PixelFormat); //参数四指定图片的像素格式  
 
             BitmapData dataMask = mask.LockBits(
