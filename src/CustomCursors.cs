@@ -56,7 +56,10 @@ namespace Zenvitor.WatermarkRemover
                     tmp.fIcon = false;
                     tmp.hbmMask = emptyBmp.GetHbitmap();
                     tmp.hbmColor = cursorBmp.GetHbitmap();
-                    return new Cursor(User32.CreateIconIndirect(ref tmp));
+                    var cursor = new Cursor(User32.CreateIconIndirect(ref tmp));
+                    Introp.Win32.DeleteObject(tmp.hbmMask);
+                    Introp.Win32.DeleteObject(tmp.hbmColor);
+                    return cursor;
                 }
             }
             catch (Exception ex)

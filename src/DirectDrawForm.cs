@@ -35,8 +35,11 @@ namespace Zenvitor.WatermarkRemover
         /// </summary>
         public Bitmap GetBufferedBitmap()
         {
-            if (backImage == null) return null;
-            return new Bitmap(backImage);
+            lock (updatingMutex)
+            {
+                if (backImage == null) return null;
+                return new Bitmap(backImage);
+            }
         }
 
         /// <summary>
@@ -96,13 +99,17 @@ namespace Zenvitor.WatermarkRemover
 
         /// <summary>
         /// A zero or negative size returns without drawing. A size change drops the old buffer, so
-        /// resizing from 300×200 to 320×200 allocates a new 320×200 bitmap.
+        /// resizing from 300×200 to 320×200 disposes it and allocates a new 320×200 bitmap.
         /// </summary>
         private void UpdateBitmapBuffer()
         {
             var formSize = this.Size;
             if (formSize.Width <= 0 || formSize.Height <= 0) return;
-            if (backImage != null && backImage.Size != formSize) backImage = null;
+            if (backImage != null && backImage.Size != formSize)
+            {
+                backImage.Dispose();
+                backImage = null;
+            }
             if (backImage == null)
             {
                 backImage = new Bitmap(formSize.Width, formSize.Height);

@@ -29,7 +29,7 @@ namespace Zenvitor.WatermarkRemover
             }
 
             var ownerRect = owner.Bounds;
-            return new ImageTipForm
+            using (var form = new ImageTipForm
             {
                 Owner = owner,
                 Bounds = ownerRect,
@@ -37,7 +37,8 @@ namespace Zenvitor.WatermarkRemover
                 tip1Bounds = new Rectangle(tip1Bounds.Left - ownerRect.Left, tip1Bounds.Top - ownerRect.Top, tip1Bounds.Width, tip1Bounds.Height),
                 tip2Bounds = new Rectangle(tip2Bounds.Left - ownerRect.Left, tip2Bounds.Top - ownerRect.Top, tip2Bounds.Width, tip2Bounds.Height),
                 tip3Bounds = new Rectangle(tip3Bounds.Left - ownerRect.Left, tip3Bounds.Top - ownerRect.Top, tip3Bounds.Width, tip3Bounds.Height)
-            }.ShowDialog() == DialogResult.OK;
+            })
+                return form.ShowDialog() == DialogResult.OK;
         }
 
         private readonly Brush backBrush = new SolidBrush(Color.FromArgb(128, Color.Black));
@@ -221,6 +222,13 @@ namespace Zenvitor.WatermarkRemover
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                backBrush.Dispose();
+                textFormat.Dispose();
+                borderPen.Dispose();
+                buttonBackBrush.Dispose();
             }
             base.Dispose(disposing);
         }

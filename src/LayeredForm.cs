@@ -2,8 +2,8 @@
  * A Windows Forms form that the OS composes from a supplied bitmap rather than through normal
  * painting. Adding the layered extended style in CreateParams is what makes UpdateLayeredWindow
  * take effect. UpdateLayeredWindow copies a bitmap with per-pixel alpha onto the form's screen
- * rectangle, and WndProc stops background erasing. SetTransparent toggles one bit in the window's
- * style value.
+ * rectangle, and WndProc stops background erasing and, once the OS composes it, painting.
+ * SetTransparent toggles one bit in the window's style value.
  */
 using System;
 using System.Windows.Forms;
@@ -48,7 +48,7 @@ namespace Zenvitor.WatermarkRemover
 
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == (int)Win32.WindowsMessages.WM_PAINT && m.Msg == (int)Win32.WindowsMessages.WM_NCPAINT)
+            if ((m.Msg == (int)Win32.WindowsMessages.WM_PAINT || m.Msg == (int)Win32.WindowsMessages.WM_NCPAINT) && layered)
             {
                 m.Result = IntPtr.Zero;
             }

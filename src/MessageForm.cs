@@ -64,7 +64,7 @@ namespace Zenvitor.WatermarkRemover
             MessageForm frm = new MessageForm();
             frm.ImageHintShow(icon);
             
-            frm.caption = caption;
+            frm.caption = caption ?? frm.caption;
 
             //文本内容
             frm.text = text;
@@ -79,15 +79,15 @@ namespace Zenvitor.WatermarkRemover
                 Task.Run(async () =>
                 {
                     await Task.Delay(2000);
-                    frm.Close();
-                    dr = DialogResult.OK;
+                    frm.SafeInvokeCallback(() => frm.DialogResult = DialogResult.OK);
                 });
-                frm.ShowDialog(owner);
+                dr = frm.ShowDialog(owner);
             }
             else
             {
                 dr = frm.ShowDialog(owner);
             }
+            frm.Dispose();
             return dr;
         }
         private MessageForm()

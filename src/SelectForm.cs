@@ -179,7 +179,7 @@ namespace Zenvitor.WatermarkRemover
             // 检测是否点击了选中标记按钮
             if (mouseDownSelector.CheckRect.Contains(e.Location))
             {
-                CreateGraphics().DrawImage(ResMgr.Table.CheckDown, mouseDownSelector.CheckRect);
+                using (var g = CreateGraphics()) g.DrawImage(ResMgr.Table.CheckDown, mouseDownSelector.CheckRect);
                 return;
             }
             // 否则开始移动
@@ -223,10 +223,11 @@ namespace Zenvitor.WatermarkRemover
             // 正在绘制
             if(creatingSelector != null)
             {
-                int left = creatingSelector.ActualLeft;
-                int top = creatingSelector.ActualTop;
+                int left = mouseDownPos.X;
+                int top = mouseDownPos.Y;
                 if (diffX >= 0)
                 {
+                    creatingSelector.Left = (float)left / Width;
                     creatingSelector.Width = (float)Math.Max(0, Math.Min(ClientRectangle.Right - left, diffX)) / Width;
                 }
                 else
@@ -236,6 +237,7 @@ namespace Zenvitor.WatermarkRemover
                 }
                 if (diffY >= 0)
                 {
+                    creatingSelector.Top = (float)top / Height;
                     creatingSelector.Height = (float)Math.Max(0, Math.Min(ClientRectangle.Bottom - top, diffY)) / Height;
                 }
                 else

@@ -140,6 +140,7 @@ namespace Zenvitor.WatermarkRemover
                 {
                     log.ErrorFormat("Failed to create dir: {0}", dir);
                     IsDownloading = false;
+                    DownloadCompleted(false);
                     return;
                 }
             }

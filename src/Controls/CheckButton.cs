@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 namespace Zenvitor.WatermarkRemover.Controls
 {
-    [DefaultEvent("CheckedChanged")]
+    [DefaultEvent("IsCheckedChanged")]
     public partial class CheckButton : UserControl
     {
 

@@ -210,7 +210,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 if (mouseOnGripper != value)
                 {
                     mouseOnGripper = value;
-                    Cursor = mouseOnGripper ? Cursors.Default : Cursors.Hand;
+                    Cursor = mouseOnGripper ? Cursors.Hand : Cursors.Default;
                 }
             }
         }

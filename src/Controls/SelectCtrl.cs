@@ -138,10 +138,11 @@ namespace Zenvitor.WatermarkRemover.Controls
             var offsetY = e.Y - mouseDownPos.Y;
             if (creatingSelector != null)
             {
-                var l = creatingSelector.ActualLeft;
-                var t = creatingSelector.ActualTop;
+                var l = mouseDownPos.X;
+                var t = mouseDownPos.Y;
                 if (offsetX >= 0)
                 {
+                    creatingSelector.Left = (float)l / Width;
                     creatingSelector.Width = (float)Math.Max(0, Math.Min(ClientRectangle.Right - l, offsetX)) / Width;
                 }
                 else
@@ -151,6 +152,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 }
                 if (offsetY >= 0)
                 {
+                    creatingSelector.Top = (float)t / Height;
                     creatingSelector.Height = (float)Math.Max(0, Math.Min(ClientRectangle.Bottom - t, offsetY)) / Height;
                 }
                 else

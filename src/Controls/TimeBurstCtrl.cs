@@ -129,6 +129,7 @@ namespace Zenvitor.WatermarkRemover.Controls
               };
 
             LanguageHelper.LanguageChanged += OnLanguageChanged;
+            Disposed += (c, f) => LanguageHelper.LanguageChanged -= OnLanguageChanged;
         }
 
         public void SetDuration(long timeBegin, long timeEnd)

@@ -27,11 +27,12 @@ namespace Zenvitor.WatermarkRemover.Tests
             throw new MissingFieldException(name);
         }
 
-        static void Drag(Control c, Point from, Point to)
+        static void Drag(Control c, Point from, params Point[] path)
         {
             Call(c, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
-            Call(c, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
-            Call(c, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+            foreach (var to in path)
+                Call(c, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+            Call(c, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, path.Last().X, path.Last().Y, 0));
         }
 
         static void Click(Control c) => Call(c, "OnClick", EventArgs.Empty);
@@ -52,11 +53,15 @@ namespace Zenvitor.WatermarkRemover.Tests
         {
             // Drawn up and left past the corner: the region ends at the edge.
             var expected = new RectangleF(0, 0, 0.6f, 0.6f);
+            // Drawn up and left of the press point, then back down and right: the region starts at the press point.
+            var back = new RectangleF(0.7f, 0.7f, 0.2f, 0.2f);
             using (var ctrl = new SelectCtrl { Size = new Size(200, 100) })
             {
                 Drag(ctrl, new Point(120, 60), new Point(-30, -10));
                 Drag(ctrl, new Point(150, 10), new Point(152, 12));
                 Assert.Equal(new[] { expected }, ctrl.GetSelectorRects());
+                Drag(ctrl, new Point(140, 70), new Point(130, 60), new Point(180, 90));
+                Assert.Equal(new[] { expected, back }, ctrl.GetSelectorRects());
             }
 
             RunSta(() =>
@@ -88,6 +93,29 @@ namespace Zenvitor.WatermarkRemover.Tests
                     Assert.Equal(new RectangleF(0.1f, 0.1f, 0.25f, 0.5f), form.GetSelectorRects()[0]);
                     form.ClearAllSelectors();
                     Assert.Empty(form.GetSelectorRects());
+                    Drag(form, new Point(140, 70), new Point(130, 60), new Point(180, 90));
+                    Assert.Equal(new[] { back }, form.GetSelectorRects());
+                }
+            });
+        }
+
+        [Fact]
+        public void AutoClosingMessageGivesOkWhenItClosesItselfAndTheClickedButtonBefore()
+        {
+            RunSta(() =>
+            {
+                Assert.Equal(DialogResult.OK, MessageForm.Show("closes itself", "", MessageBoxButtons.YesNo, true));
+                using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        var msg = Application.OpenForms.OfType<MessageForm>().FirstOrDefault();
+                        if (msg == null) return;
+                        timer.Stop();
+                        Call(msg, "fBtn2_Click", msg, EventArgs.Empty);
+                    };
+                    timer.Start();
+                    Assert.Equal(DialogResult.No, MessageForm.Show("No is clicked", "", MessageBoxButtons.YesNo, true));
                 }
             });
         }
