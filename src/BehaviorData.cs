@@ -147,7 +147,7 @@ namespace Zenvitor.WatermarkRemover
         private static long GetTimeStamp()
         {
             long timeStamp = Convert.ToInt64(
-                (DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
+                (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
             return timeStamp;
         }
 

@@ -53,6 +53,7 @@ namespace Zenvitor.WatermarkRemover
                         var atts = GetAlphaImgAttr();
                         var targetRect = new Rectangle((int)item.Left, (int)item.Top, (int)item.Width, (int)item.Height);
                         graphics.DrawImage(Image, targetRect, 0, 0, Image.Width, Image.Height, GraphicsUnit.Pixel, atts);
+                        atts.Dispose();
                     }
 
                 }
@@ -65,6 +66,7 @@ namespace Zenvitor.WatermarkRemover
                 {
                     var atts = GetAlphaImgAttr();
                     graphics.DrawImage(Image, ActualBounds, 0, 0, Image.Width, Image.Height, GraphicsUnit.Pixel, atts);
+                    atts.Dispose();
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace Zenvitor.WatermarkRemover {
         public Image CheckWaterMark => Resource.ResourceWMR.checkWaterMark_2x;
         public Image SaveConvert => Resource.ResourceWMR.saveConvert_2x;
         public Image NextStep => Resource.ResourceWMR.nextStep_2x;
-        public Image Increase => Resource.ResourceWMR.increaseDown_2x;
+        public Image Increase => Resource.ResourceWMR.increase_2x;
         public Image IncreaseDown => Resource.ResourceWMR.increaseDown_2x;
         public Image IncreaseHover => Resource.ResourceWMR.increaseHover_2x;
         public Image AddVideo => Resource.ResourceWMR.addVideo_2x;

@@ -384,6 +384,7 @@ namespace Zenvitor.WatermarkRemover
             matrix.Rotate(RotateDegree);
             matrix.Translate(-xCenter, -yCenter);
             graphics.Transform = matrix;
+            matrix.Dispose();
         }
         #endregion
         /// <summary>

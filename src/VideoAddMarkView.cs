@@ -123,7 +123,7 @@ namespace Zenvitor.WatermarkRemover
                 foreach (var item in videoShowCtrls)
                 {
                     var ctrl = item.Value;
-                    if (ctrl.GetMarkers().FirstOrDefault(marker => marker.Id == undoMarker.Id) != null)
+                    if (ctrl != GetShowingCtrl() && ctrl.GetMarkers().FirstOrDefault(marker => marker.Id == undoMarker.Id) != null)
                     {
                         ctrl.Undo();
                     }
@@ -340,6 +340,7 @@ namespace Zenvitor.WatermarkRemover
             ConvertValid = !IsConverting && videoShowCtrls.Count > 0;
             Image img;
             videoImgList.TryRemove(filePath, out img);
+            img?.Dispose();
             addMarkBtnsOperCtrl.SetCkVisibility(videoShowCtrls.Count > 1);
         }
 
@@ -462,6 +463,10 @@ namespace Zenvitor.WatermarkRemover
                 item.Value.Dispose();
             }
             convertors.Clear();
+            foreach (var img in videoImgList.Values)
+            {
+                img.Dispose();
+            }
             videoImgList.Clear();
             thumbnailList.Clear();
             foreach (var item in videoShowCtrls)
@@ -558,7 +563,7 @@ namespace Zenvitor.WatermarkRemover
                     {
                         videosToAdd.Add(item);
                         string firstImg = null;
-                        using (videoInfo = new VideoInfo(item))
+                        using (var videoInfo = new VideoInfo(item))
                         {
                             videoInfo.Initialize();
                             firstImg = videoInfo.GetFirstImage();
@@ -749,8 +754,8 @@ namespace Zenvitor.WatermarkRemover
                         {
                             break;
                         }
-                        InterDoConvert(data);
                         convertCount--;
+                        InterDoConvert(data);
                     }
                     catch (Exception ex)
                     {

@@ -213,6 +213,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             {
                 components.Dispose();
             }
+            LanguageHelper.LanguageChanged -= OnLanguageChanged;
             base.Dispose(disposing);
         }
         #endregion

@@ -75,13 +75,17 @@ namespace Zenvitor.WatermarkRemover.Controls
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
-            UpdateMarkerCtrlBounds(ImageHelper.ReadFromFile(ImageFile));
+            using (var img = ImageHelper.ReadFromFile(ImageFile))
+            {
+                UpdateMarkerCtrlBounds(img);
+            }
         }
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
             if (Visible)
             {
+                Image?.Dispose();
                 Image = ImageHelper.ReadFromFile(imageFile);
                 UpdateMarkerCtrlBounds(Image);
             }

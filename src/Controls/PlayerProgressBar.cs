@@ -91,7 +91,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             get { return selectionEndPercent; }
             private set
             {
-                var v = Math.Min(100, Math.Max(value, SelectionStartPercent + minSelectedPercent));
+                var v = Math.Min(1, Math.Max(value, SelectionStartPercent + minSelectedPercent));
                 if (selectionEndPercent != v)
                 {
                     selectionEndPercent = v;

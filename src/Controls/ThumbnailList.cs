@@ -109,6 +109,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 bool isLast = (i == files.Length - 1);
                 AddFile(files[i], autoSelect && isLast, isLast);
             }
+            UpdateThumbnailListLayout();
         }
 
         void RemoveFile(string filePath)
@@ -123,13 +124,15 @@ namespace Zenvitor.WatermarkRemover.Controls
                 return;//没有找到文件，不做后续处理
             }
             var listCtrl = list[index].Value;
-            var listCtrlNext = list.Count == 1 ? null :
+            var listCtrlNext = listCtrl != selectedThumbnailCtrl ? selectedThumbnailCtrl : list.Count == 1 ? null :
                                     index > 0 ? list[index - 1].Value : list[1].Value;
 
             list.RemoveAt(index);
             listCtrl.Close -= OnThumbnailClose;
             listCtrl.Click -= OnThumbnailClick;
             panelThumbList.Controls.Remove(listCtrl);
+            listCtrl.Dispose();
+            listCtrl.BackImage.Dispose();
             UpdateThumbnailListLayout();
             FileRemoved(filePath);
             SelectThumbnail(listCtrlNext);
@@ -138,6 +141,11 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         public void Clear()
         {
+            foreach (var item in list)
+            {
+                item.Value.Dispose();
+                item.Value.BackImage.Dispose();
+            }
             list.Clear();
             panelThumbList.Controls.Clear();
             SelectThumbnail(null);

@@ -195,6 +195,17 @@ namespace Zenvitor.WatermarkRemover.Tests
                 Assert.True(button.Enabled);
                 Assert.Equal("Start", button.Text);
 
+                // The last file of a drop gives no picture: the others are still laid out.
+                string broken = Path.Combine(dir, "broken.mp4");
+                File.WriteAllText(broken, "not a video");
+                Drop(view, 3, Video("c", 64, 64), broken);
+                Assert.True(tiles[2].Value.Left > tiles[1].Value.Left);
+                // Closing a video that is not shown leaves the shown one.
+                Call(tiles[0].Value, "OnClick", EventArgs.Empty);
+                Click(tiles[2].Value, "imgBtnClose_Click");
+                Assert.Equal(a, list.SelectedFile);
+
+                Call(tiles[1].Value, "OnClick", EventArgs.Empty);
                 Click(tiles[1].Value, "imgBtnClose_Click");
                 Assert.Equal(new[] { a }, ShowCtrls(view).Keys);
                 Assert.Equal(a, list.SelectedFile);
