@@ -28,7 +28,6 @@ namespace Zenvitor.WatermarkRemover
         private int convertCompleteCount = 0;
         private int convertCount = 0;
         private string lastFinishedFile = string.Empty;
-        private VideoInfo videoInfo = null;
         private bool convertStopping = false;
         private ConcurrentDictionary<string, VideoConverter> convertors = new ConcurrentDictionary<string, VideoConverter>();
         private Dictionary<string, AddMarkerVideoShowCtrl> videoShowCtrls = new Dictionary<string, AddMarkerVideoShowCtrl>();
