@@ -29,7 +29,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         #endregion fields
 
-        #region MyRegion
+        #region events
         /// <summary>
         /// 操作开始
         /// </summary>
@@ -148,7 +148,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         public bool ApplyAllChecked { get; set; }
         #endregion public property
 
-        #region public methode
+        #region public methods
         /// <summary>
         /// 获取选区蒙版
         /// </summary>
@@ -226,7 +226,7 @@ namespace Zenvitor.WatermarkRemover.Controls
          | ControlStyles.OptimizedDoubleBuffer
          , true);
             selectCtrl.BackColor = Color.FromArgb(1, 255, 255, 255);
-            selectCtrl.CanUndodoChanged += OnCanUndoChanged;
+            selectCtrl.CanUndoChanged += OnCanUndoChanged;
             selectCtrl.CanRedoChanged += OnCanRedoChanged;
             selectCtrl.ElementChanged += SelectCtrl_ElementChanged;
         }
@@ -302,10 +302,10 @@ namespace Zenvitor.WatermarkRemover.Controls
         /// <summary>
         /// 调整选区范围
         /// </summary>
-        /// <param name="szie"></param>
-        private void UpdateSelectCtrlBounds(Size? szie)
+        /// <param name="size"></param>
+        private void UpdateSelectCtrlBounds(Size? size)
         {
-            Size sz = image != null ? szie.Value : Size.Empty;
+            Size sz = image != null ? size.Value : Size.Empty;
             if (sz.Width == 0 || sz.Height == 0 || this.ClientSize.Width == 0 || this.ClientSize.Height == 0)
             {
                 selectCtrl.Visible = false;
@@ -373,8 +373,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         /// <returns></returns>
         private Image LocalCreatePreview(Bitmap sourceImg, Bitmap maskImg)
         {
-            var img = DelogoLib.DelogoImage(sourceImg, maskImg, out string err);
-            return img;
+            return DelogoLib.DelogoImage(sourceImg, maskImg, out string err);
         }
 
         /// <summary>
@@ -393,8 +392,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             try
             {
                 curAI.DelogoProgressChanged += OnAiDelogoDelogoProgressChanged;
-                var img = curAI.StartDelogo();
-                return img;
+                return curAI.StartDelogo();
             }
             finally
             {

@@ -11,7 +11,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         #region Event
 
         public event Action CanRedoChanged = () => { };
-        public event Action CanUndodoChanged = () => { };
+        public event Action CanUndoChanged = () => { };
         public event Action ElementChanged = () => { };
 
         #endregion Event
@@ -243,7 +243,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         private void OnDrawModeIsRect(MouseEventArgs e)
         {
-            GetRectElementOperByLoaction(e.Location);
+            GetRectElementOperByLocation(e.Location);
             if (operElement != null && rectElementOper != RectElementOper.RectElementNoneOper)
             {
                 switch (rectElementOper)
@@ -261,20 +261,19 @@ namespace Zenvitor.WatermarkRemover.Controls
             }
         }
 
-        private void GetRectElementOperByLoaction(Point p)
+        private void GetRectElementOperByLocation(Point p)
         {
             if (elements.Count <= 0)
                 return;
             operElement = null;
             foreach (var item in elements)
             {
-                if (item as RectElement != null && item.DrawingEnded)
+                if (item is RectElement rect && rect.DrawingEnded)
                 {
-                    var tmp = item as RectElement;
-                    if (tmp.IsLocationInElementRect(p, ClientSize))
+                    if (rect.IsLocationInElementRect(p, ClientSize))
                     {
-                        rectElementOper = tmp.GetRectElementOper(p, ClientSize, resizeDirection);
-                        operElement = tmp;
+                        rectElementOper = rect.GetRectElementOper(p, ClientSize, resizeDirection);
+                        operElement = rect;
                     }
                 }
             }
@@ -284,12 +283,11 @@ namespace Zenvitor.WatermarkRemover.Controls
         {
             foreach (var item in elements)
             {
-                if (item as RectElement != null && item.DrawingEnded)
+                if (item is RectElement rect && rect.DrawingEnded)
                 {
-                    var tmp = item as RectElement;
-                    if (tmp.IsLocationInElementRect(p, ClientSize))
+                    if (rect.IsLocationInElementRect(p, ClientSize))
                     {
-                        return tmp;
+                        return rect;
                     }
                 }
             }
@@ -320,15 +318,15 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         public bool CanRedo => redoStack.Count > 0 && !isInUndoRedo;
 
-        public void MakeUndoable(IMemo memto)
+        public void MakeUndoable(IMemo memento)
         {
-            if (isInUndoRedo || memto == null)
+            if (isInUndoRedo || memento == null)
                 return;
 
             redoStack.Clear();
-            undoStack.Push(memto);
+            undoStack.Push(memento);
             CanRedoChanged.Invoke();
-            CanUndodoChanged.Invoke();
+            CanUndoChanged.Invoke();
         }
 
         public void ClearUndoRedoState()
@@ -342,7 +340,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             redoStack.Clear();
             isInUndoRedo = false;
             CanRedoChanged.Invoke();
-            CanUndodoChanged.Invoke();
+            CanUndoChanged.Invoke();
         }
 
         public void Undo()
@@ -362,7 +360,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
             Invalidate();
             CanRedoChanged.Invoke();
-            CanUndodoChanged.Invoke();
+            CanUndoChanged.Invoke();
         }
 
         public void Redo()
@@ -382,7 +380,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
             Invalidate();
             CanRedoChanged.Invoke();
-            CanUndodoChanged.Invoke();
+            CanUndoChanged.Invoke();
         }
 
         #endregion
@@ -400,9 +398,9 @@ namespace Zenvitor.WatermarkRemover.Controls
             return elements.Count;
         }
 
-        public System.Drawing.Bitmap Export(System.Drawing.Size ImageSize)
+        public Bitmap Export(Size imageSize)
         {
-            var bitmap = new System.Drawing.Bitmap(ImageSize.Width, ImageSize.Height);
+            var bitmap = new Bitmap(imageSize.Width, imageSize.Height);
             using (var g = Graphics.FromImage(bitmap))
             {
                 g.FillRectangle(Brushes.Black, 0, 0, bitmap.Width, bitmap.Height);
