@@ -40,8 +40,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
                 {
                     points.Add(new PointF(e.X / size.Value.Width, e.Y / size.Value.Height));
 
-                    var penWidth = CreateBrush(DrawingOperHelper.BrushSize);
-                    this.penWidth = penWidth / size.Value.Width;
+                    penWidth = GetBrushWidth(DrawingOperHelper.BrushSize) / size.Value.Width;
                 }
             }
         }
@@ -199,9 +198,9 @@ namespace Zenvitor.WatermarkRemover.Drawing
             return path;
         }
 
-        private float CreateBrush(BrushSize BrushSize)
+        private float GetBrushWidth(BrushSize brushSize)
         {
-            switch (BrushSize)
+            switch (brushSize)
             {
                 case BrushSize.Brush13:
                     return 13;

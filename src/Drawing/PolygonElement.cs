@@ -45,10 +45,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
                         return;
                     }
 
-                    if (!points.Any(p =>
-                    {
-                        return CheckPointNear(pt, p, aroundRadius / size.Value.Width);
-                    }))
+                    if (!points.Any(p => CheckPointNear(pt, p, aroundRadius / size.Value.Width)))
                     {
                         points.Add(pt);
                     }
@@ -99,14 +96,11 @@ namespace Zenvitor.WatermarkRemover.Drawing
         {
             if (points.Count > 2)
             {
-                var pts = points.Select(pt =>
-            {
-                return RelativePointToAbsolute(pt, targetSize);
-            }).ToArray();
+                var pts = points.Select(pt => RelativePointToAbsolute(pt, targetSize)).ToArray();
 
                 using (var path = new GraphicsPath())
                 {
-                    path.AddLines(pts.ToArray());
+                    path.AddLines(pts);
                     path.CloseFigure();
                     using (var region = new Region(path))
                     {
@@ -126,10 +120,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
         {
             if (points.Count > 0)
             {
-                var pts = points.Select(pt =>
-            {
-                return RelativePointToAbsolute(pt, targetSize);
-            }).ToArray();
+                var pts = points.Select(pt => RelativePointToAbsolute(pt, targetSize)).ToArray();
 
                 for (int i = 0; i < pts.Length; i++)
                 {
@@ -150,7 +141,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
                         var rect = new RectangleF(pts[i].X - sizeEllipse.Width / 2, pts[i].Y - sizeEllipse.Width / 2, sizeEllipse.Width, sizeEllipse.Height);
 
                         graphics.DrawEllipse(pen, rect);
-                        graphics.FillEllipse(brushEillipseColor, rect);
+                        graphics.FillEllipse(ellipseBrush, rect);
                     }
                     finally
                     {
@@ -177,7 +168,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
         static readonly int aroundRadius = 10;
 
         private Brush brush = new SolidBrush(Color.FromArgb(130, 179, 80, 114));
-        private readonly Brush brushEillipseColor = new SolidBrush(Color.FromArgb(0x00, 0x9c, 0xff));
+        private readonly Brush ellipseBrush = new SolidBrush(Color.FromArgb(0x00, 0x9c, 0xff));
         private List<PointF> points = new List<PointF>();
         private Pen pen = new Pen(Color.FromArgb(136, 0, 0));
         private SizeF sizeEllipse = DpiHelper.GetScaledSizeF(10, 10);

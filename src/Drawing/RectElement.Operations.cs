@@ -36,7 +36,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
                top * targetSize.Height, width * targetSize.Width,
                height * targetSize.Height);
 
-            if (rect.Contains(p) == false)
+            if (!rect.Contains(p))
             {
                 return ResizeDirection.None;
             }

@@ -97,8 +97,8 @@ namespace Zenvitor.WatermarkRemover.Drawing
             {
                 if (size != null && size.Value.Width > 0 && size.Value.Height > 0)
                 {
-                    left = (float)mouseDownPoint.X / size.Value.Width;
-                    top = (float)mouseDownPoint.Y / size.Value.Height;
+                    left = mouseDownPoint.X / size.Value.Width;
+                    top = mouseDownPoint.Y / size.Value.Height;
                     leftAct = mouseDownPoint.X;
                     topAct = mouseDownPoint.Y;
                 }
@@ -219,11 +219,7 @@ namespace Zenvitor.WatermarkRemover.Drawing
                 width * targetSize.Width,
                 height * targetSize.Height);
 
-            if (actRect.Contains(p))
-            {
-                return true;
-            }
-            return false;
+            return actRect.Contains(p);
         }
 
         private void DrawRect(Graphics g, RectangleF rect)
