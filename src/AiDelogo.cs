@@ -64,7 +64,7 @@ namespace Zenvitor.WatermarkRemover
             Canceled = true;
         }
 
-        public void StartDelogoAsyc()
+        public void StartDelogoAsync()
         {
             if (CheckFileExistsFirst())
             {
@@ -288,8 +288,7 @@ namespace Zenvitor.WatermarkRemover
                         var jsonResult = JsonConvert.DeserializeObject<Response>(result);
                         if (jsonResult != null && jsonResult.Status == 1)
                         {
-                            var tokenInfo = JsonConvert.DeserializeObject<TokenInfo>(jsonResult.Data.ToString());
-                            return tokenInfo;
+                            return JsonConvert.DeserializeObject<TokenInfo>(jsonResult.Data.ToString());
                         }
                         else
                         {
@@ -340,11 +339,6 @@ namespace Zenvitor.WatermarkRemover
 
             public static string CreateTaskOnServer(string resourceId, string maskResourceId)
             {
-                var handler = new HttpClientHandler
-                {
-                    PreAuthenticate = true,
-                    UseDefaultCredentials = true
-                };
                 var form = new MultipartFormDataContent();
                 form.Add(new StringContent(resourceId), "file_id");
                 form.Add(new StringContent(maskResourceId), "mask_id");
@@ -480,7 +474,7 @@ namespace Zenvitor.WatermarkRemover
 
                 int uploadPercent = 0;
 
-                Action<AliyunOssHelper, AliyunOssHelper.UploadProgressChangedEventArgs> progresHandler =
+                Action<AliyunOssHelper, AliyunOssHelper.UploadProgressChangedEventArgs> progressHandler =
                     (ss, ee) =>
                     {
                         if (ee.ProgressPercentage >= uploadPercent + 10)
@@ -517,7 +511,7 @@ namespace Zenvitor.WatermarkRemover
                          }
                      };
 
-                new AliyunOssHelper(aliyunOssConfig).StartUpload(file, progresHandler, completedHandler);
+                new AliyunOssHelper(aliyunOssConfig).StartUpload(file, progressHandler, completedHandler);
 
                 var checksTime = 0;
                 while (resource_id == null && checksTime++ < 600)

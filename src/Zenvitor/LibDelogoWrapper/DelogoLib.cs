@@ -16,7 +16,7 @@ namespace Zenvitor.LibDelogoWrapper
         internal static extern Int32 WXDelogosRGBA(LPARAM dst, LPARAM src, Int32 width, Int32 height, Int32[,] logo_rectangles, Int32 nb_rects);
         //注： dst 指向由用户分配的内存块，存储去水印后的 RGB 图像数据， src是待去水印的 RGB 图像数据，width 和 height 是图像宽和高，logo_rectangles 为长宽 4 的水印区域，nb_rects 为水印矩形个数。
 
-        [DllImport(@"LibDelogo.dll", EntryPoint = "WXDelogos", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(@"LibDelogo.dll", EntryPoint = "WXDelogos", CallingConvention = CallingConvention.Cdecl)]
         internal static extern Int32 WXDelogos(LPARAM dst, LPARAM dst_linesize, LPARAM src, LPARAM src_linesize, Int32 w, Int32 h, Int32 pix_fmt, Int32[,] logo_rectangles, Int32 nb_rects, Int32 band, Int32 show);
         //注： dst <指向由用户控制的内存块，存储去水印后的 YUV 4：2：0 图像> dst_linesize <去水印图像数据的行大小> src <待去水印图像数据> src_linesize <去水印图像数据的行大小> w <图像宽度> h <图像高度> pix_fmt <图像像素格式，为 AVPixelFormat 类型，可为AV_PIX_FMT_YUV420P 或 AV_PIX_FMT_NV12>  logo_rectangles <为长宽 4 的水印区域> nb_rects <水印区域矩形个数> band <水印边缘模糊值，0 表示无模糊边界>  show <去水印区域标识>
 
@@ -24,7 +24,7 @@ namespace Zenvitor.LibDelogoWrapper
         internal static extern Int32 WXDelogosScaleYUV(LPARAM src, Int32 in_width, Int32 in_height, LPARAM dst, Int32 out_width, Int32 out_height, Int32[,] logo_rectangles, Int32 nb_rects);
         //注： src <待缩放YUV图像数据>  in_width <原始图像的宽>  in_height <原始图像的高>  dst <目的图像数据> out_width <目的图像的宽> out_height <目的图像的高>  logo_rectangles <水印区域>  nb_rects <水印区域数>
 
-        [DllImport(@"LibDelogo.dll", EntryPoint = "WXDelogosRGBAMask", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(@"LibDelogo.dll", EntryPoint = "WXDelogosRGBAMask", CallingConvention = CallingConvention.Cdecl)]
         internal static extern Int32 WXDelogosRGBAMask(LPARAM dst, LPARAM src, LPARAM mask, Int32 mask_stride, Int32 width, Int32 height);
         //注： dst <去除水印后的结果图像数据> src <待去水印的原始图像数据> mask <水印mask数据> mask_stride <数据一行像素个数，即scan0值> width <图像的宽> height <图像的高>
         /// <summary>
