@@ -14,7 +14,7 @@ namespace Zenvitor.WatermarkRemover
 
         public Image Image { get; set; }
 
-        public override bool IsVaild => Image != null;
+        public override bool IsValid => Image != null;
 
 
         int sizePercent = 100;
@@ -128,13 +128,13 @@ namespace Zenvitor.WatermarkRemover
         /// <returns></returns>
         private SizeF TrySizeByPercent()
         {
-            var width = Math.Min(1 - Left, IniWidth * sizePercent / 100);
+            var width = Math.Min(1 - Left, InitialWidth * sizePercent / 100);
             var height = Height * width / Width;
             if (height <= 1 - Top)
                 return new SizeF((float)width, (float)height);
             else
             {
-                height = Math.Min(1 - Top, IniHeight * sizePercent / 100);
+                height = Math.Min(1 - Top, InitialHeight * sizePercent / 100);
                 width = Width * height / Height;
                 if (width <= 1 - Left)
                     return new SizeF((float)width, (float)height);

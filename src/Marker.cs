@@ -104,8 +104,8 @@ namespace Zenvitor.WatermarkRemover
         public float Top { get; set; }
         public float Width { get; set; }
         public float Height { get; set; }
-        public float IniWidth { get; set; }
-        public float IniHeight { get; set; }
+        public float InitialWidth { get; set; }
+        public float InitialHeight { get; set; }
 
         public int ActualLeft
         {
@@ -149,7 +149,7 @@ namespace Zenvitor.WatermarkRemover
 
         public int Id { get; set; }
 
-        public virtual bool IsVaild
+        public virtual bool IsValid
         {
             get { return true; }
         }
@@ -164,7 +164,7 @@ namespace Zenvitor.WatermarkRemover
             if (!IsTileLayout)
             {
                 // Tiled layout skips both the shaded box and the border, leaving only the content.
-                DrawBackgroud(graphics);
+                DrawBackground(graphics);
             }
             var state = graphics.BeginContainer();
             try
@@ -232,8 +232,8 @@ namespace Zenvitor.WatermarkRemover
             exportMarker.Top = Top;
             exportMarker.Width = Width;
             exportMarker.Height = Height;
-            exportMarker.IniWidth = IniWidth;
-            exportMarker.IniHeight = IniHeight;
+            exportMarker.InitialWidth = InitialWidth;
+            exportMarker.InitialHeight = InitialHeight;
         }
 
         #region marker Operator
@@ -276,7 +276,7 @@ namespace Zenvitor.WatermarkRemover
 
         #region draw method
 
-        private void DrawBackgroud(Graphics graphics)
+        private void DrawBackground(Graphics graphics)
         {
             graphics.FillRectangle(backBrush, this.ActualBounds);
             graphics.DrawRectangle(borderPen, this.ActualBounds);
@@ -287,8 +287,8 @@ namespace Zenvitor.WatermarkRemover
         }
 
         /// <summary>
-        /// Copies position, angle, layout flags and Id; IsSelected, IsApplyAllChecked, IniWidth and
-        /// IniHeight keep their values. Left and Top come after SudokuLocation, so the copied
+        /// Copies position, angle, layout flags and Id; IsSelected, IsApplyAllChecked, InitialWidth and
+        /// InitialHeight keep their values. Left and Top come after SudokuLocation, so the copied
         /// position wins.
         /// </summary>
         public virtual void Clone(Marker inMarker)
@@ -348,7 +348,7 @@ namespace Zenvitor.WatermarkRemover
         {
 
             // Handles and the close button appear only while selected; otherwise only the outline
-            // from DrawBackgroud remains.
+            // from DrawBackground remains.
             if (IsSelected)
             {
                 graphics.DrawRectangle(borderPen, this.ActualBounds);

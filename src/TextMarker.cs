@@ -26,11 +26,11 @@ namespace Zenvitor.WatermarkRemover
 
         public Size TextTargetSize { get; set; }
 
-        public bool IsOverstriking { get; set; }
+        public bool IsBold { get; set; }
 
-        public bool IsLean { get; set; }
+        public bool IsItalic { get; set; }
 
-        public override bool IsVaild => !string.IsNullOrEmpty(Content);
+        public override bool IsValid => !string.IsNullOrEmpty(Content);
 
         public override void Clone(Marker inMarker)
         {
@@ -40,8 +40,8 @@ namespace Zenvitor.WatermarkRemover
             TextFontFamily = textMarker.TextFontFamily;
             TextSize = textMarker.TextSize;
             TextColor = textMarker.TextColor;
-            IsOverstriking = textMarker.IsOverstriking;
-            IsLean = textMarker.IsLean;
+            IsBold = textMarker.IsBold;
+            IsItalic = textMarker.IsItalic;
         }
 
 
@@ -96,9 +96,9 @@ namespace Zenvitor.WatermarkRemover
         private Font CreateFont(Size targetSize)
         {
             FontStyle style = FontStyle.Regular;
-            if (IsOverstriking)
+            if (IsBold)
                 style |= FontStyle.Bold;
-            if (IsLean)
+            if (IsItalic)
                 style |= FontStyle.Italic;
 
             var fontSize = (float)TextSize * 1;
@@ -115,8 +115,8 @@ namespace Zenvitor.WatermarkRemover
             {
                 textMarker.Content = Content;
                 textMarker.TextFontFamily = this.TextFontFamily;
-                textMarker.IsOverstriking = IsOverstriking;
-                textMarker.IsLean = IsLean;
+                textMarker.IsBold = IsBold;
+                textMarker.IsItalic = IsItalic;
                 textMarker.TextColor = TextColor;
                 textMarker.TextSize = TextSize;
                 textMarker.TextTargetSize = TextTargetSize;

@@ -179,13 +179,13 @@ namespace Zenvitor.WatermarkRemover
             {
                 GetShowingCtrl()?.TextMarkFontFamilyChanged(fontFamily);
             };
-            addMarkBtnsOperCtrl.TextMarkFontLeanChanged += (isLean) =>
+            addMarkBtnsOperCtrl.TextMarkItalicChanged += (isItalic) =>
             {
-                GetShowingCtrl()?.TextMarkLeanChanged(isLean);
+                GetShowingCtrl()?.TextMarkItalicChanged(isItalic);
             };
-            addMarkBtnsOperCtrl.TextMarkOverstrikingChanged += (isOverstriking) =>
+            addMarkBtnsOperCtrl.TextMarkBoldChanged += (isBold) =>
             {
-                GetShowingCtrl()?.TextMarkOverStrikingChanged(isOverstriking);
+                GetShowingCtrl()?.TextMarkBoldChanged(isBold);
             };
             addMarkBtnsOperCtrl.TextMarkSizeChanged += (size) =>
             {
@@ -199,7 +199,7 @@ namespace Zenvitor.WatermarkRemover
             {
                 GetShowingCtrl()?.RotateChanged(value);
             };
-            addMarkBtnsOperCtrl.TextMarkTransparencyChaneged += (value) =>
+            addMarkBtnsOperCtrl.TextMarkTransparencyChanged += (value) =>
             {
                 GetShowingCtrl()?.TransparencyChanged(value);
             };
@@ -232,7 +232,7 @@ namespace Zenvitor.WatermarkRemover
                 }
             };
             addMarkBtnsOperCtrl.AddImageMarkClicked += this.OnAddImageMarkClicked;
-            addMarkBtnsOperCtrl.ImageMarkTransparencyChaneged += (value) =>
+            addMarkBtnsOperCtrl.ImageMarkTransparencyChanged += (value) =>
             {
                 GetShowingCtrl()?.TransparencyChanged(value);
             };
@@ -384,7 +384,7 @@ namespace Zenvitor.WatermarkRemover
             if (IsAddVaild(vsc))
             {
                 
-                string iamgePath = "";
+                string imagePath = "";
                 using (var fileDlg = new OpenFileDialog
                 {
                     Title = LangEx.Get("SelectFiles"),
@@ -393,16 +393,16 @@ namespace Zenvitor.WatermarkRemover
                 {
                     if (fileDlg.ShowDialog(FindForm()) == DialogResult.OK)
                     {
-                        iamgePath = await Task.Run(() =>
+                        imagePath = await Task.Run(() =>
                         {
                             return ImageHelper.NeedToResizeAsync(fileDlg.FileName, AppConfig.OutputResolution);
                         });
                     }
                 }
                    
-                if(!string.IsNullOrEmpty(iamgePath)  )
+                if(!string.IsNullOrEmpty(imagePath)  )
                 {
-                    vsc.AddImageMark(iamgePath);
+                    vsc.AddImageMark(imagePath);
                 }
                 else
                 {
@@ -646,7 +646,7 @@ namespace Zenvitor.WatermarkRemover
             }
         }
 
-        private List<VideoConvertData> GetVideoConvetShowCtrl()
+        private List<VideoConvertData> GetVideoConvertData()
         {
             List<VideoConvertData> list = new List<VideoConvertData>();
             foreach (var item in this.videoShowCtrls)
@@ -654,7 +654,7 @@ namespace Zenvitor.WatermarkRemover
                 var addMarkData = item.Value.GetAddMarkData();
                 if (addMarkData != null && addMarkData.Markers.Length > 0)
                 {
-                    if (addMarkData.Markers.Any(o => o.IsVaild))
+                    if (addMarkData.Markers.Any(o => o.IsValid))
                     {
                         var data = new VideoConvertData()
                         {
@@ -679,7 +679,7 @@ namespace Zenvitor.WatermarkRemover
             }
             convertCount = 0;
             convertCompleteCount = 0;
-            var dataList = GetVideoConvetShowCtrl();
+            var dataList = GetVideoConvertData();
             if (dataList.Count == 0)
             {
                 MessageForm.Show(this.FindForm(), LangEx.Get("SetWatermarkRegionTip2"), App.Name, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, false);

@@ -30,7 +30,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             OnLanguageChanged();
             LanguageHelper.LanguageChanged += OnLanguageChanged;
             SizeChanged += (c, e) => UpdateLayout();
-            sudoku.SudokuLocationChanged += OnSudoKuLocationChanged;
+            sudoku.SudokuLocationChanged += OnSudokuLocationChanged;
             rotateBar.PercentValueChanged += OnImageRotateChanged;
 
             imageSizeProgressBar.MaxValue = ImageMarker.MaxSizePercent;
@@ -40,7 +40,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             transProgressBar.PercentValueChanged += OnTransparencyChanged;
         }
 
-        private void OnSudoKuLocationChanged()
+        private void OnSudokuLocationChanged()
         {
             if (!propertyChangedSuspended)
             {

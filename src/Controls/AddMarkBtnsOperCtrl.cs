@@ -14,18 +14,18 @@ namespace Zenvitor.WatermarkRemover.Controls
         public event Action AddImageMarkClicked = () => { };
         public event Action<int> ImageMarkRotateChanged = c => { };
         public event Action<int> ImageMarkSizeChanged = c => { };
-        public event Action<int> ImageMarkTransparencyChaneged = c => { };
+        public event Action<int> ImageMarkTransparencyChanged = c => { };
         public event Action<bool> ImageMarkTileClicked = c => { };
         public event Action<bool> ImageMarkSudokuClicked = c => { };
         public event Action<Locations> ImageMarkSudokuLocationChanged = c => { };
         public event Action<int> TextMarkRotateChanged = c => { };
-        public event Action<int> TextMarkTransparencyChaneged = c => { };
+        public event Action<int> TextMarkTransparencyChanged = c => { };
         public event Action<string> TextMarkContentChanged = c => { };
         public event Action<System.Drawing.Color> TextMarkColorChanged = c => { };
         public event Action<int> TextMarkSizeChanged = c => { };
         public event Action<FontFamily> TextMarkFontFamilyChanged = c => { };
-        public event Action<bool> TextMarkFontLeanChanged = c => { };
-        public event Action<bool> TextMarkOverstrikingChanged = c => { };
+        public event Action<bool> TextMarkItalicChanged = c => { };
+        public event Action<bool> TextMarkBoldChanged = c => { };
         public event Action<bool> TextMarkTileClicked = c => { };
         public event Action<bool> TextMarkSudokuClicked = c => { };
         public event Action<Locations> TextMarkSudokuLocationChanged = c => { };
@@ -81,14 +81,14 @@ namespace Zenvitor.WatermarkRemover.Controls
                 TextMarkFontFamilyChanged(family);
             };
 
-            addTextMarkOperCtrl.MarkTextMarkFontLeanChanged += (isItalic) =>
+            addTextMarkOperCtrl.MarkTextMarkItalicChanged += (isItalic) =>
             {
-                TextMarkFontLeanChanged(isItalic);
+                TextMarkItalicChanged(isItalic);
             };
 
-            addTextMarkOperCtrl.MarkTextMarkOverstrikingChanged += (isBolod) =>
+            addTextMarkOperCtrl.MarkTextMarkBoldChanged += (isBold) =>
             {
-                TextMarkOverstrikingChanged(isBolod);
+                TextMarkBoldChanged(isBold);
             };
 
             addTextMarkOperCtrl.SudokuChecked += (isChecked) =>
@@ -108,7 +108,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
             addTextMarkOperCtrl.TransparencyChanged += (transparency) =>
             {
-                TextMarkTransparencyChaneged(transparency);
+                TextMarkTransparencyChanged(transparency);
             };
 
             addTextMarkOperCtrl.RotateChanged += (degree) =>
@@ -144,7 +144,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
             addImageMarkOperCtrl.TransparencyChanged += (transparency) =>
             {
-                ImageMarkTransparencyChaneged(transparency);
+                ImageMarkTransparencyChanged(transparency);
             };
 
             addImageMarkOperCtrl.TileClicked += (isTiled) =>

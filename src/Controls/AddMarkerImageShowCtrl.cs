@@ -216,19 +216,19 @@ namespace Zenvitor.WatermarkRemover.Controls
         /// <summary>
         /// Text watermarker overstriking changed
         /// </summary>
-        /// <param name="isOverstriking">if value is true ,watermarker will be overstriked ,otherwise not </param>
-        public void TextMarkOverStrikingChanged(bool isOverstriking)
+        /// <param name="isBold">if value is true ,watermarker will be overstriked ,otherwise not </param>
+        public void TextMarkBoldChanged(bool isBold)
         {
-            markCtrl.MarkTextOverstrikingChanged(isOverstriking);
+            markCtrl.MarkTextBoldChanged(isBold);
         }
 
         /// <summary>
         /// Text watermarker lean changed
         /// </summary>
-        /// <param name="isLean">if value is true for watermarker will be lean otherwise not</param>
-        public void TextMarkLeanChanged(bool isLean)
+        /// <param name="isItalic">if value is true for watermarker will be lean otherwise not</param>
+        public void TextMarkItalicChanged(bool isItalic)
         {
-            markCtrl.MarkTextLeanChanged(isLean);
+            markCtrl.MarkTextItalicChanged(isItalic);
         }
 
         /// <summary>

@@ -319,14 +319,14 @@ namespace Zenvitor.WatermarkRemover.Controls.AddMarker
             markCtrl.MarkTextSizeChanged(size);
         }
 
-        public void TextMarkOverStrikingChanged(bool isOverstriking)
+        public void TextMarkBoldChanged(bool isBold)
         {
-            markCtrl.MarkTextOverstrikingChanged(isOverstriking);
+            markCtrl.MarkTextBoldChanged(isBold);
         }
 
-        public void TextMarkLeanChanged(bool isLean)
+        public void TextMarkItalicChanged(bool isItalic)
         {
-            markCtrl.MarkTextLeanChanged(isLean);
+            markCtrl.MarkTextItalicChanged(isItalic);
         }
 
         public void TextMarkFontFamilyChanged(FontFamily fontFamily)

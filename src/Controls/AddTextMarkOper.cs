@@ -19,8 +19,8 @@ namespace Zenvitor.WatermarkRemover.Controls
         public event Action<Color> MarkTextMarkColorChanged = c => { };
         public event Action<FontFamily> MarkTextMarkFontFamilyChanged = f => { };
         public event Action<int> MarkTextMarkTextSizeChanged = i => { };
-        public event Action<bool> MarkTextMarkFontLeanChanged = b => { };
-        public event Action<bool> MarkTextMarkOverstrikingChanged = b => { };
+        public event Action<bool> MarkTextMarkItalicChanged = b => { };
+        public event Action<bool> MarkTextMarkBoldChanged = b => { };
         public event Action<int> RotateChanged = i => { };
         public event Action<int> TransparencyChanged = i => { };
         public event Action<bool> SudokuChecked = b => { };
@@ -32,11 +32,11 @@ namespace Zenvitor.WatermarkRemover.Controls
             InitializeComponent();
             cbFont.Items.AddRange(FontFamily.Families.Select(f => f.Name).ToArray());
             btnBold.SetImages(ResMgr.Table.BoldNormal, ResMgr.Table.BoldDown);
-            btnLean.SetImages(ResMgr.Table.LeanNormal, ResMgr.Table.LeanDown);
+            btnItalic.SetImages(ResMgr.Table.LeanNormal, ResMgr.Table.LeanDown);
             OnLanguageChanged();
             LanguageHelper.LanguageChanged += OnLanguageChanged;
             SizeChanged += (c, e) => UpdateLayout();
-            sudoku.SudokuLocationChanged += OnSudoKuLocationChanged;
+            sudoku.SudokuLocationChanged += OnSudokuLocationChanged;
             rotateBar.PercentValueChanged += OnRotateChanged;
             transProgressBar.PercentValueChanged += OnTransparencyChanged;
         }
@@ -79,16 +79,16 @@ namespace Zenvitor.WatermarkRemover.Controls
         {
             if (!propertyChangedSuspended)
             {
-                MarkTextMarkOverstrikingChanged(btnBold.IsChecked);
+                MarkTextMarkBoldChanged(btnBold.IsChecked);
                 OnEdited();
             }
         }
 
-        private void btnLean_IsCheckedChanged(object sender, EventArgs e)
+        private void btnItalic_IsCheckedChanged(object sender, EventArgs e)
         {
             if (!propertyChangedSuspended)
             {
-                MarkTextMarkFontLeanChanged(btnLean.IsChecked);
+                MarkTextMarkItalicChanged(btnItalic.IsChecked);
                 OnEdited();
             }
         }
@@ -126,7 +126,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             }
         }
 
-        private void OnSudoKuLocationChanged()
+        private void OnSudokuLocationChanged()
         {
             if (!propertyChangedSuspended)
             {
@@ -143,8 +143,8 @@ namespace Zenvitor.WatermarkRemover.Controls
                 txtContent.Text = marker.Content ?? "";
                 cbFont.SelectedItem = marker.TextFontFamily?.Name;
                 numSize.Value = marker.TextSize;
-                btnBold.IsChecked = marker.IsOverstriking;
-                btnLean.IsChecked = marker.IsLean;
+                btnBold.IsChecked = marker.IsBold;
+                btnItalic.IsChecked = marker.IsItalic;
                 btnColor.BackColor = marker.TextColor;
                 rotateBar.PercentValue = marker.RotateDegree;
                 transProgressBar.PercentValue = marker.Transparency;
@@ -210,8 +210,8 @@ namespace Zenvitor.WatermarkRemover.Controls
             txtContent.Left = cbFont.Left = numSize.Left = startX;
             txtContent.Width = cbFont.Width = Width - startX - marginRight;
             btnBold.Left = numSize.Right + spacing;
-            btnLean.Left = btnBold.Right + spacing;
-            btnColor.Left = btnLean.Right + spacing;
+            btnItalic.Left = btnBold.Right + spacing;
+            btnColor.Left = btnItalic.Right + spacing;
 
             lblRotateDegree.Left = Width - labelMarginProgressbar - lblRotateDegree.Width;
             rotateBar.Left = startX;
@@ -247,7 +247,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         private TextBox txtContent;
         private ComboBox cbFont;
         private NumericUpDown numSize;
-        private CheckButton btnBold, btnLean;
+        private CheckButton btnBold, btnItalic;
         private Button btnColor;
         private PercentBar rotateBar, transProgressBar;
         private RadioButton rbtnCustom, rbtnSudoku, rbtnTile;
@@ -283,8 +283,8 @@ namespace Zenvitor.WatermarkRemover.Controls
             this.numSize.ValueChanged += new EventHandler(this.numSize_ValueChanged);
             this.btnBold = new CheckButton { Location = new Point(145, 6), Size = new Size(22, 22), Cursor = Cursors.Hand };
             this.btnBold.IsCheckedChanged += new EventHandler(this.btnBold_IsCheckedChanged);
-            this.btnLean = new CheckButton { Location = new Point(175, 6), Size = new Size(22, 22), Cursor = Cursors.Hand };
-            this.btnLean.IsCheckedChanged += new EventHandler(this.btnLean_IsCheckedChanged);
+            this.btnItalic = new CheckButton { Location = new Point(175, 6), Size = new Size(22, 22), Cursor = Cursors.Hand };
+            this.btnItalic.IsCheckedChanged += new EventHandler(this.btnItalic_IsCheckedChanged);
             this.btnColor = new Button { Location = new Point(205, 6), Size = new Size(22, 22), FlatStyle = FlatStyle.Flat, BackColor = Color.White, Cursor = Cursors.Hand };
             this.btnColor.Click += new EventHandler(this.btnColor_Click);
             this.labRotate = new Label { AutoSize = true, Location = new Point(15, 14) };
@@ -307,7 +307,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
             this.panelText = NewPanel(41, labText, txtContent);
             this.panelFont = NewPanel(34, labFont, cbFont);
-            this.panelSize = NewPanel(34, labSize, numSize, btnBold, btnLean, btnColor);
+            this.panelSize = NewPanel(34, labSize, numSize, btnBold, btnItalic, btnColor);
             this.panelRotate = NewPanel(39, labRotate, rotateBar, lblRotateDegree);
             this.panelTransparency = NewPanel(32, labTransparency, transProgressBar, lblTransPercent);
             this.panelLocation = NewPanel(114, labLocation, rbtnCustom, rbtnSudoku, rbtnTile);

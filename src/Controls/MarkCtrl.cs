@@ -44,14 +44,14 @@ namespace Zenvitor.WatermarkRemover.Controls
         }
 
         public event Action CanRedoChanged=delegate { };
-        public event Action CanUndodoChanged = delegate { };
+        public event Action CanUndoChanged = delegate { };
         ILog log = LogManager.GetLogger(typeof(MarkCtrl));
 
-        #region undoReod
+        #region undo redo
         private Stack<IMarkMemo> undoStack = new Stack<IMarkMemo>();
         private Stack<IMarkMemo> redoStack = new Stack<IMarkMemo>();
         private bool isInUndoRedo = false;
-        #endregion undoReod
+        #endregion undo redo
 
         public MarkCtrl()
         {
@@ -225,9 +225,9 @@ namespace Zenvitor.WatermarkRemover.Controls
             return new TextMarker()
             {
                 Width = 0.2f,
-                IniWidth = 0.2f,
+                InitialWidth = 0.2f,
                 Height = 1.0f / 6,
-                IniHeight = 1.0f/6,
+                InitialHeight = 1.0f/6,
                 Left = (1.0f - 0.2f) / 2,
                 Top = (1.0f - 1.0f / 6) / 2,
                 OwnerSize = this.Size
@@ -254,9 +254,9 @@ namespace Zenvitor.WatermarkRemover.Controls
             return new ImageMarker()
             {
                 Width = width,
-                IniWidth = width,
+                InitialWidth = width,
                 Height = height,
-                IniHeight =height,
+                InitialHeight =height,
                 Left = (1.0f - width) / 2,
                 Top = (1.0f - height) / 2,
                 Image = img,
@@ -308,12 +308,12 @@ namespace Zenvitor.WatermarkRemover.Controls
             }
         }
 
-        public void MarkTextOverstrikingChanged(bool isOverstriking)
+        public void MarkTextBoldChanged(bool isBold)
         {
             TextMarker textMarker = selectedMarker as TextMarker;
             if (textMarker != null)
             {
-                textMarker.IsOverstriking = isOverstriking;
+                textMarker.IsBold = isBold;
                 this.Invalidate();
             }
         }
@@ -328,12 +328,12 @@ namespace Zenvitor.WatermarkRemover.Controls
             }
         }
 
-        public void MarkTextLeanChanged(bool isLean)
+        public void MarkTextItalicChanged(bool isItalic)
         {
             TextMarker textMarker = selectedMarker as TextMarker;
             if (textMarker != null)
             {
-                textMarker.IsLean = isLean;
+                textMarker.IsItalic = isItalic;
                 this.Invalidate();
             }
         }
@@ -471,17 +471,17 @@ namespace Zenvitor.WatermarkRemover.Controls
             this.redoStack.Clear();
         }
 
-        public void MakeUndoable(IMarkMemo memto)
+        public void MakeUndoable(IMarkMemo memento)
         {
-            if (memto == null)
+            if (memento == null)
             {
                 return;
             }
 
             ClearRedo();
-            this.undoStack.Push(memto);
+            this.undoStack.Push(memento);
             CanRedoChanged();
-            CanUndodoChanged();
+            CanUndoChanged();
         }
 
         public bool CanUndo
@@ -516,7 +516,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             this.redoStack.Clear();
             this.isInUndoRedo = false;
             CanRedoChanged();
-            CanUndodoChanged();
+            CanUndoChanged();
         }
 
         public Marker Undo()
@@ -540,7 +540,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             this.isInUndoRedo = false;
             Invalidate();
             CanRedoChanged();
-            CanUndodoChanged();
+            CanUndoChanged();
 
             return memo.GetMarker();
         }
@@ -563,7 +563,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             this.isInUndoRedo = false;
             Invalidate();
             CanRedoChanged();
-            CanUndodoChanged();
+            CanUndoChanged();
         }
         #endregion
 

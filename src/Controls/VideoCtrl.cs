@@ -93,8 +93,8 @@ namespace Zenvitor.WatermarkRemover.Controls
         {
             base.OnPaint(e);
 
-            int titleSliptHeight = DpiHelper.GetScaledValue(7, ScaleXY.Y);
-            Rectangle rectImage = new Rectangle(0, titleSliptHeight, imageSize.Width, imageSize.Height);
+            int titleSplitHeight = DpiHelper.GetScaledValue(7, ScaleXY.Y);
+            Rectangle rectImage = new Rectangle(0, titleSplitHeight, imageSize.Width, imageSize.Height);
             e.Graphics.DrawImage(BackImage, rectImage);
 
             //draw filename

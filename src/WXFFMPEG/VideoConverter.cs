@@ -124,7 +124,7 @@ namespace Zenvitor.WatermarkRemover.WXFFMPEG
                 using (var g = Graphics.FromImage(bmp))
                 {
                     g.Clear(Color.Transparent);
-                    foreach (var marker in AddMarkData.Markers.Where(m => m.IsVaild))
+                    foreach (var marker in AddMarkData.Markers.Where(m => m.IsValid))
                     {
                         marker.Export(g, bmp.Size);
                     }

@@ -279,16 +279,16 @@ namespace Zenvitor.WatermarkRemover.WXFFMPEG
         /// <para/>
         /// 如果你用这个获取当前的播放进度，那么就始终获取不到准确的进度
         /// </summary>
-        /// <param name="miniSecond"></param>
-        public void SeekTo(long miniSecond)
+        /// <param name="milliseconds"></param>
+        public void SeekTo(long milliseconds)
         {
-            if (curPlayTime == miniSecond)
+            if (curPlayTime == milliseconds)
             {
                 return;
             }
 
             long seekTime =
-                miniSecond < 1 ? 1 : miniSecond > totalDuration - 1 ? totalDuration - 1 : miniSecond;
+                milliseconds < 1 ? 1 : milliseconds > totalDuration - 1 ? totalDuration - 1 : milliseconds;
 
             if (playID != IntPtr.Zero)
             {

@@ -235,12 +235,12 @@ namespace Zenvitor.WatermarkRemover.Tests
                 fonts.SelectedIndex = fonts.Items.Count - 1;
                 Get<NumericUpDown>(ops, "numSize").Value = 48;
                 Get<CheckButton>(ops, "btnBold").IsChecked = true;
-                Get<CheckButton>(ops, "btnLean").IsChecked = true;
+                Get<CheckButton>(ops, "btnItalic").IsChecked = true;
                 Get<PercentBar>(ops, "rotateBar").PercentValue = 45;
                 Get<PercentBar>(ops, "transProgressBar").PercentValue = 60;
                 Assert.Equal((string)fonts.SelectedItem, marker.TextFontFamily.Name);
                 Assert.Equal(48, marker.TextSize);
-                Assert.True(marker.IsOverstriking && marker.IsLean);
+                Assert.True(marker.IsBold && marker.IsItalic);
                 Assert.Equal(45, marker.RotateDegree);
                 Assert.Equal(60, marker.Transparency);
 
