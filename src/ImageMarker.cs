@@ -97,7 +97,7 @@ namespace Zenvitor.WatermarkRemover
                         continue;
 
                     rects.Add(new RectangleF((float)(OwnerSize.Width * j * scaleX), (float)(OwnerSize.Height * i * scaleY),
-                        (float)(OwnerSize.Width * Width), (float)(OwnerSize.Height * Height)));
+                        OwnerSize.Width * Width, OwnerSize.Height * Height));
                 }
             }
             return rects.ToArray();
@@ -131,13 +131,13 @@ namespace Zenvitor.WatermarkRemover
             var width = Math.Min(1 - Left, InitialWidth * sizePercent / 100);
             var height = Height * width / Width;
             if (height <= 1 - Top)
-                return new SizeF((float)width, (float)height);
+                return new SizeF(width, height);
             else
             {
                 height = Math.Min(1 - Top, InitialHeight * sizePercent / 100);
                 width = Width * height / Height;
                 if (width <= 1 - Left)
-                    return new SizeF((float)width, (float)height);
+                    return new SizeF(width, height);
             }
             return SizeF.Empty;
         }

@@ -127,7 +127,7 @@ namespace Zenvitor.WatermarkRemover
             {
                 // Only the width rounds up; the other three truncate toward zero, so 240.3 pixels
                 // becomes 241 as a width but 240 as a left, top or height.
-                return (int)Math.Ceiling((Width * OwnerSize.Width));
+                return (int)Math.Ceiling(Width * OwnerSize.Width);
             }
         }
         public int ActualHeight
@@ -141,9 +141,7 @@ namespace Zenvitor.WatermarkRemover
         {
             get
             {
-                Rectangle rect = new Rectangle
-                       (ActualLeft, ActualTop, ActualWidth, ActualHeight);
-                return rect;
+                return new Rectangle(ActualLeft, ActualTop, ActualWidth, ActualHeight);
             }
         }
 

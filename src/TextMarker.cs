@@ -101,7 +101,7 @@ namespace Zenvitor.WatermarkRemover
             if (IsItalic)
                 style |= FontStyle.Italic;
 
-            var fontSize = (float)TextSize * 1;
+            var fontSize = (float)TextSize;
             if (targetSize.Height > 0)
                 fontSize = (float)TextSize * OwnerSize.Height / targetSize.Height;
             return new Font(TextFontFamily, fontSize, style);

@@ -167,9 +167,9 @@ namespace Zenvitor.WatermarkRemover
             thumbnailList.FileRemoved += this.OnThumbnailListFileRemoved;
             thumbnailList.GetFileThumbnailCallback = this.OnThumbnailListGetFileThumbnail;
             addMarkBtnsOperCtrl.AddTextMarkClicked += this.OnAddTextMarkClicked;
-            addMarkBtnsOperCtrl.TextMarkContentChanged += (Content) =>
+            addMarkBtnsOperCtrl.TextMarkContentChanged += (content) =>
             {
-                GetShowingCtrl()?.TextMarkContentChanged(Content);
+                GetShowingCtrl()?.TextMarkContentChanged(content);
             };
             addMarkBtnsOperCtrl.TextMarkColorChanged += (color) =>
             {
@@ -656,13 +656,12 @@ namespace Zenvitor.WatermarkRemover
                 {
                     if (addMarkData.Markers.Any(o => o.IsValid))
                     {
-                        var data = new VideoConvertData()
+                        list.Add(new VideoConvertData()
                         {
                             File = item.Key,
                             Duration = item.Value.GetDuration(),
                             AddMarkData = addMarkData
-                        };
-                        list.Add(data);
+                        });
                     }
                 }
             }
@@ -911,7 +910,7 @@ namespace Zenvitor.WatermarkRemover
         {
             if (duration > 0)
             {
-                double percent = ((double)curTime / (double)duration) * 100;
+                double percent = (double)curTime / duration * 100;
                 ControlExtensions.SafeBeginInvokeCallback(this, () =>
                 {
                     thumbnailList.SetResult(videoConvert.SrcFile, string.Format("{0:f2} %", percent));

@@ -1,4 +1,3 @@
-using Zenvitor.WatermarkRemover.Controls;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -21,7 +20,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         public event Action<int> TextMarkRotateChanged = c => { };
         public event Action<int> TextMarkTransparencyChanged = c => { };
         public event Action<string> TextMarkContentChanged = c => { };
-        public event Action<System.Drawing.Color> TextMarkColorChanged = c => { };
+        public event Action<Color> TextMarkColorChanged = c => { };
         public event Action<int> TextMarkSizeChanged = c => { };
         public event Action<FontFamily> TextMarkFontFamilyChanged = c => { };
         public event Action<bool> TextMarkItalicChanged = c => { };

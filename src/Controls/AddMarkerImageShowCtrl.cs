@@ -55,7 +55,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             return markCtrl.GetElementCounts();
         }
         /// <summary>
-        /// Occurred when one item watermar is selected
+        /// Occurs when a watermark is selected
         /// </summary>
         public event Action<AddMarkerImageShowCtrl, Marker> MarkerSelected = (c, e) => { };
         public event Action<Marker> MarkerChanged = c => { };
@@ -101,8 +101,8 @@ namespace Zenvitor.WatermarkRemover.Controls
                 markCtrl.Visible = false;
                 return;
             }
-            double rimg = (double)img.Width / (double)img.Height;
-            double rself = (double)ClientSize.Width / (double)ClientSize.Height;
+            double rimg = (double)img.Width / img.Height;
+            double rself = (double)ClientSize.Width / ClientSize.Height;
             if (rimg > rself)
             {
                 int height = (int)(ClientSize.Width / rimg);
@@ -127,7 +127,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             }
         }
         /// <summary>
-        /// Adds Text WaterMarker with Default text markers progerties
+        /// Adds a text watermark with the default text mark properties
         /// </summary>
         public void AddTextMarker()
         {
@@ -140,10 +140,10 @@ namespace Zenvitor.WatermarkRemover.Controls
         /// <summary>
         /// Add image as water mark
         /// </summary>
-        /// <param name="ImagePath">The image path to be added as watermark</param>
-        public void AddImageMark(string ImagePath)
+        /// <param name="imagePath">The image path to be added as watermark</param>
+        public void AddImageMark(string imagePath)
         {
-            ImageMarker marker = markCtrl.CreateImageMarker(ImagePath);
+            ImageMarker marker = markCtrl.CreateImageMarker(imagePath);
             markCtrl.AddMarker(marker, true);
             markCtrl.SelectMarker(marker);
             markCtrl.Invalidate();
@@ -160,13 +160,12 @@ namespace Zenvitor.WatermarkRemover.Controls
                 ImageMarker nm = markCtrl.CreateImageMarker(im.Image);
                 nm.SizePercent = im.SizePercent;
                 nm.Clone(im);
-                float rimg = (float)im.ActualWidth / (float)im.ActualHeight;
-                float nh = (float)nm.ActualWidth / rimg / nm.OwnerSize.Height;
+                float rimg = (float)im.ActualWidth / im.ActualHeight;
+                float nh = nm.ActualWidth / rimg / nm.OwnerSize.Height;
                 if (nm.Top > nm.Height)
                 {
                     float d = (nm.Height - nh) * nm.OwnerSize.Height;
-                    float top = (nm.ActualTop + d) / nm.OwnerSize.Height;
-                    nm.Top = top;
+                    nm.Top = (nm.ActualTop + d) / nm.OwnerSize.Height;
                 }
                 nm.Height = nh;
                 markCtrl.AddMarker(nm, true);
@@ -190,12 +189,12 @@ namespace Zenvitor.WatermarkRemover.Controls
             markCtrl.Invalidate();
         }
         /// <summary>
-        /// Text wartermaker content changed 
+        /// Text watermark content changed
         /// </summary>
-        /// <param name="Content">new content</param>
-        public void TextMarkContentChanged(string Content)
+        /// <param name="content">new content</param>
+        public void TextMarkContentChanged(string content)
         {
-            markCtrl.MarkTextContentChanged(Content);
+            markCtrl.MarkTextContentChanged(content);
         }
         /// <summary>
         /// Text watermarker color changed
@@ -209,23 +208,23 @@ namespace Zenvitor.WatermarkRemover.Controls
         /// <summary>
         /// Text watermark size changed
         /// </summary>
-        public void TextMarkSizeChanged(int Size)
+        public void TextMarkSizeChanged(int size)
         {
-            markCtrl.MarkTextSizeChanged(Size);
+            markCtrl.MarkTextSizeChanged(size);
         }
         /// <summary>
-        /// Text watermarker overstriking changed
+        /// Text watermark bold changed
         /// </summary>
-        /// <param name="isBold">if value is true ,watermarker will be overstriked ,otherwise not </param>
+        /// <param name="isBold">if true, the watermark text is bold</param>
         public void TextMarkBoldChanged(bool isBold)
         {
             markCtrl.MarkTextBoldChanged(isBold);
         }
 
         /// <summary>
-        /// Text watermarker lean changed
+        /// Text watermark italic changed
         /// </summary>
-        /// <param name="isItalic">if value is true for watermarker will be lean otherwise not</param>
+        /// <param name="isItalic">if true, the watermark text is italic</param>
         public void TextMarkItalicChanged(bool isItalic)
         {
             markCtrl.MarkTextItalicChanged(isItalic);
@@ -274,14 +273,14 @@ namespace Zenvitor.WatermarkRemover.Controls
         }
 
         /// <summary>
-        /// While is suoduKu state, repeat watermarker according Sudoku rules
+        /// In the Sudoku state, places the watermark by the Sudoku rules
         /// </summary>
         public void SudokuClicked(bool isSudokuChoose)
         {
             markCtrl.SudokuClicked(isSudokuChoose);
         }
         /// <summary>
-        /// While is suoduKu state, repeat watermarker location will be changed to new location
+        /// In the Sudoku state, moves the watermark to the new location
         /// </summary>
         public void SudokuLocationChanged(Sudoku.Locations locations)
         {
@@ -289,21 +288,21 @@ namespace Zenvitor.WatermarkRemover.Controls
         }
 
         /// <summary>
-        /// Image watermakder size changed
+        /// Image watermark size changed
         /// </summary>
         public void ImageSizeChanged(int value)
         {
             markCtrl.ImageSizeChanged(value);
         }
         /// <summary>
-        /// Corespond to ctrl+y
+        /// Corresponds to Ctrl+Y
         /// </summary>
         public void Redo()
         {
             markCtrl.Redo();
         }
         /// <summary>
-        /// Corespond to ctrl+z
+        /// Corresponds to Ctrl+Z
         /// </summary>
         public Marker Undo()
         {

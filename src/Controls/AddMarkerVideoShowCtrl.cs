@@ -277,13 +277,12 @@ namespace Zenvitor.WatermarkRemover.Controls.AddMarker
                 ImageMarker nm = markCtrl.CreateImageMarker(im.Image);
                 nm.SizePercent = im.SizePercent;
                 nm.Clone(im);
-                float rimg = (float)im.ActualWidth / (float)im.ActualHeight;
-                float nh = (float)nm.ActualWidth / rimg / nm.OwnerSize.Height;
+                float rimg = (float)im.ActualWidth / im.ActualHeight;
+                float nh = nm.ActualWidth / rimg / nm.OwnerSize.Height;
                 if (nm.Top > nm.Height)
                 {
                     float d = (nm.Height - nh) * nm.OwnerSize.Height;
-                    float top = (nm.ActualTop + d) / nm.OwnerSize.Height;
-                    nm.Top = top;
+                    nm.Top = (nm.ActualTop + d) / nm.OwnerSize.Height;
                 }
                 nm.Height = nh;
                 markCtrl.AddMarker(nm, true);

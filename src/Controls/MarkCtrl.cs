@@ -176,8 +176,8 @@ namespace Zenvitor.WatermarkRemover.Controls
                 {
                     if(!mouseDownMarker.IsSudokuChosen)
                     {
-                        mouseDownMarker.Left = (float)Math.Max(0, Math.Min((rect.Right - width), (bdw.Left + offsetX))) / (float)this.Width;
-                        mouseDownMarker.Top = (float)Math.Max(0, Math.Min((rect.Bottom - height), (bdw.Top + offsetY))) / (float)this.Height;
+                        mouseDownMarker.Left = (float)Math.Max(0, Math.Min((rect.Right - width), (bdw.Left + offsetX))) / this.Width;
+                        mouseDownMarker.Top = (float)Math.Max(0, Math.Min((rect.Bottom - height), (bdw.Top + offsetY))) / this.Height;
                     }
                 }
                 else if (mouseDownResizing)
@@ -188,27 +188,27 @@ namespace Zenvitor.WatermarkRemover.Controls
                         switch (mouseDownResizeDirection)
                         {
                             case Marker.ResizeDirection.LeftTop:
-                                mouseDownMarker.Left = (float)Math.Max(0, Math.Min(bdw.Right - min.Width, (bdw.Left + offsetX))) / (float)this.Width;
-                                mouseDownMarker.Width = (float)(bdw.Right - mouseDownMarker.ActualLeft) / (float)this.Width;
+                                mouseDownMarker.Left = (float)Math.Max(0, Math.Min(bdw.Right - min.Width, (bdw.Left + offsetX))) / this.Width;
+                                mouseDownMarker.Width = (float)(bdw.Right - mouseDownMarker.ActualLeft) / this.Width;
 
-                                mouseDownMarker.Top = (float)Math.Max(0, Math.Min(bdw.Bottom - min.Height, (bdw.Top + offsetY))) / (float)this.Height;
-                                mouseDownMarker.Height = (float)(bdw.Bottom - mouseDownMarker.ActualTop) / (float)this.Height;
+                                mouseDownMarker.Top = (float)Math.Max(0, Math.Min(bdw.Bottom - min.Height, (bdw.Top + offsetY))) / this.Height;
+                                mouseDownMarker.Height = (float)(bdw.Bottom - mouseDownMarker.ActualTop) / this.Height;
                                 break;
                             case Marker.ResizeDirection.RightTop:
-                                mouseDownMarker.Width = (float)Math.Max(Selector.MinActualSize.Width, Math.Min(rect.Right - bdw.Left, bdw.Width + offsetX)) / (float)this.Width;
+                                mouseDownMarker.Width = (float)Math.Max(Selector.MinActualSize.Width, Math.Min(rect.Right - bdw.Left, bdw.Width + offsetX)) / this.Width;
 
-                                mouseDownMarker.Top = (float)Math.Max(0, Math.Min(bdw.Bottom - min.Height, (bdw.Top + offsetY))) / (float)this.Height;
-                                mouseDownMarker.Height = (float)(bdw.Bottom - mouseDownMarker.ActualTop) / (float)this.Height;
+                                mouseDownMarker.Top = (float)Math.Max(0, Math.Min(bdw.Bottom - min.Height, (bdw.Top + offsetY))) / this.Height;
+                                mouseDownMarker.Height = (float)(bdw.Bottom - mouseDownMarker.ActualTop) / this.Height;
                                 break;
                             case Marker.ResizeDirection.LeftBottom:
-                                mouseDownMarker.Left = (float)Math.Max(0, Math.Min(bdw.Right - min.Width, (bdw.Left + offsetX))) / (float)this.Width;
-                                mouseDownMarker.Width = (float)(bdw.Right - mouseDownMarker.ActualLeft) / (float)this.Width;
+                                mouseDownMarker.Left = (float)Math.Max(0, Math.Min(bdw.Right - min.Width, (bdw.Left + offsetX))) / this.Width;
+                                mouseDownMarker.Width = (float)(bdw.Right - mouseDownMarker.ActualLeft) / this.Width;
 
-                                mouseDownMarker.Height = (float)Math.Max(Selector.MinActualSize.Height, Math.Min(rect.Bottom - bdw.Top, bdw.Height + offsetY)) / (float)this.Height;
+                                mouseDownMarker.Height = (float)Math.Max(Selector.MinActualSize.Height, Math.Min(rect.Bottom - bdw.Top, bdw.Height + offsetY)) / this.Height;
                                 break;
                             case Marker.ResizeDirection.RightBottom:
-                                mouseDownMarker.Width = (float)Math.Max(Selector.MinActualSize.Width, Math.Min(rect.Right - bdw.Left, bdw.Width + offsetX)) / (float)this.Width;
-                                mouseDownMarker.Height = (float)Math.Max(Selector.MinActualSize.Height, Math.Min(rect.Bottom - bdw.Top, bdw.Height + offsetY)) / (float)this.Height;
+                                mouseDownMarker.Width = (float)Math.Max(Selector.MinActualSize.Width, Math.Min(rect.Right - bdw.Left, bdw.Width + offsetX)) / this.Width;
+                                mouseDownMarker.Height = (float)Math.Max(Selector.MinActualSize.Height, Math.Min(rect.Bottom - bdw.Top, bdw.Height + offsetY)) / this.Height;
                                 break;
                         }
                     }
@@ -236,9 +236,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         public ImageMarker CreateImageMarker(string filePath)
         {
-            //image path
-            Image image = ImageHelper.ReadFromFile(filePath);
-            return CreateImageMarker(image);
+            return CreateImageMarker(ImageHelper.ReadFromFile(filePath));
         }
 
         public ImageMarker CreateImageMarker(Image img)
@@ -391,7 +389,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         public void ImageTileClicked(bool isTileImage)
         {
-            if((selectedMarker as ImageMarker) != null)
+            if (selectedMarker is ImageMarker)
             {
                 selectedMarker.IsSelected = false;
                 selectedMarker.IsTileLayout = isTileImage;
@@ -401,7 +399,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         public void TextTileClicked(bool isTileText)
         {
-            if ((selectedMarker as TextMarker) != null)
+            if (selectedMarker is TextMarker)
             {
                 selectedMarker.IsSelected = false;
                 selectedMarker.IsTileLayout = isTileText;

@@ -20,7 +20,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         /// </summary>
         public event EventHandler<EventArgs> Close = (c, e) => { };
 
-        public System.Drawing.Image BackImage
+        public Image BackImage
         {
             get { return backImage; }
             set

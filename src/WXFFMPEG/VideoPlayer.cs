@@ -1,5 +1,4 @@
 using Zenvitor.WatermarkRemover.Bussiness;
-using Zenvitor.WatermarkRemover.WXFFMPEG;
 using System;
 using System.Drawing.Imaging;
 using System.IO;
