@@ -38,8 +38,3 @@ namespace Zenvitor.WatermarkRemover
         public static readonly StringFormat VCenteredHLeft = new StringFormat { Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center };
     }
 }
-
-namespace Zenvitor.WatermarkRemover.Resource
-{
-    public class DpiHelper : Zenvitor.WatermarkRemover.DpiHelper { }
-}

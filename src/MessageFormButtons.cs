@@ -3,7 +3,6 @@
  */
 using System.Windows.Forms;
 using Zenvitor.CommUtilities;
-using Zenvitor.CommUtilities.Controls;
 
 namespace Zenvitor.WatermarkRemover
 {

@@ -2,7 +2,6 @@ using Zenvitor.CommUtilities;
 using Zenvitor.CommUtilities.Native;
 using Zenvitor.CommUtilities.Native.Common;
 using Zenvitor.CommUtilities.Native.Unlimited;
-using Zenvitor.Resources;
 using Zenvitor.WatermarkRemover.WXFFMPEG;
 using Zenvitor.WinAPI;
 using log4net;
@@ -126,9 +125,9 @@ namespace Zenvitor.WatermarkRemover
             {
                 return new CommAppInfo()
                 {
-                    AppID = 267,
-                    Name = ProductService.GetCommProductIdentify((int)App.ProductID),
-                    LocalizedName = ProductService.GetProductInfo((int)App.ProductID, AppConfig.AppLanguage).Name,
+                    AppID = App.ProductID,
+                    Name = ProductService.GetCommProductIdentify(App.ProductID),
+                    LocalizedName = ProductService.GetProductInfo(App.ProductID, AppConfig.AppLanguage).Name,
                     AppType = AppConfig.AppType,
                     AppVersion = App.Version.Split('(')[0].Trim(),
                     Language = AppConfig.AppLanguage,

@@ -8,13 +8,13 @@ namespace Zenvitor.WatermarkRemover
 
         static ResMgr()
         {
-            if (Resource.DpiHelper.Scaled)
+            if (DpiHelper.Scaled)
             {
-                table = (App.IsVelreDex ? (IResTable)new LargeZalvitecResTable() : new LargeCustomResTable());
+                table = App.IsVelreDex ? new LargeZalvitecResTable() : new LargeCustomResTable();
             }
             else
             {
-                table = App.IsVelreDex ? (IResTable)new NormalVelreDexResTable() : new NormalCustomResTable();
+                table = App.IsVelreDex ? new NormalVelreDexResTable() : new NormalCustomResTable();
             }
         }
     }

@@ -18,10 +18,10 @@ namespace Zenvitor.WatermarkRemover
         private static readonly Pen buttonPen = Pens.Red;
         private static readonly Pen gripperPen = Pens.White;
         private static readonly Brush backBrush = new SolidBrush(Color.FromArgb(130, 179, 80, 114));
-        private static readonly int gripperLength = Resource.DpiHelper.GetScaledValue(8);
-        private static readonly Size buttonSize = Resource.DpiHelper.GetScaledSize(8, 8);
-        private static readonly Size buttonCheckSize = Resource.DpiHelper.GetScaledSize(8, 8);
-        public static Size MinActualSize { get; } = Resource.DpiHelper.GetScaledSize(8, 8);
+        private static readonly int gripperLength = DpiHelper.GetScaledValue(8);
+        private static readonly Size buttonSize = DpiHelper.GetScaledSize(8, 8);
+        private static readonly Size buttonCheckSize = DpiHelper.GetScaledSize(8, 8);
+        public static Size MinActualSize { get; } = DpiHelper.GetScaledSize(8, 8);
 
         public Size OwnerSize { get; set; }
         public RectangleF Bounds => new RectangleF(Left, Top, Width, Height);

@@ -1,5 +1,4 @@
 using Zenvitor.CommUtilities;
-using Zenvitor.WatermarkRemover.Config;
 using Zenvitor.WatermarkRemover.Controls;
 using Zenvitor.WatermarkRemover.Controls.AddMarker;
 using Zenvitor.WatermarkRemover.Properties;

@@ -1,8 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Zenvitor.WatermarkRemover.Helper;
-using Zenvitor.WatermarkRemover.Lang;
-using Zenvitor.WinApi;
 
 namespace Zenvitor.WatermarkRemover.Controls
 {

@@ -1,5 +1,4 @@
 using Zenvitor.CommUtilities;
-using Zenvitor.CommUtilities.Controls;
 
 namespace Zenvitor.WatermarkRemover.Controls
 {

@@ -8,7 +8,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Zenvitor.CommUtilities;
-using Zenvitor.CommUtilities.Controls;
 
 namespace Zenvitor.WatermarkRemover.Controls
 {

@@ -1,4 +1,3 @@
-using Zenvitor.WatermarkRemover.Bussiness;
 using System;
 using System.Drawing.Imaging;
 using System.IO;
