@@ -50,15 +50,15 @@ namespace Zenvitor.WatermarkRemover
             {
                 using (var emptyBmp = ImageHelper.CreateEmptyBitmap(width, width, PixelFormat.Format32bppArgb, Color.Transparent, cursorBmp.HorizontalResolution, cursorBmp.VerticalResolution))
                 {
-                    IconInfo tmp = new IconInfo();
-                    tmp.xHotspot = xHotspot;
-                    tmp.yHotspot = yHotspot;
-                    tmp.fIcon = false;
-                    tmp.hbmMask = emptyBmp.GetHbitmap();
-                    tmp.hbmColor = cursorBmp.GetHbitmap();
-                    var cursor = new Cursor(User32.CreateIconIndirect(ref tmp));
-                    Introp.Win32.DeleteObject(tmp.hbmMask);
-                    Introp.Win32.DeleteObject(tmp.hbmColor);
+                    IconInfo iconInfo = new IconInfo();
+                    iconInfo.xHotspot = xHotspot;
+                    iconInfo.yHotspot = yHotspot;
+                    iconInfo.fIcon = false;
+                    iconInfo.hbmMask = emptyBmp.GetHbitmap();
+                    iconInfo.hbmColor = cursorBmp.GetHbitmap();
+                    var cursor = new Cursor(User32.CreateIconIndirect(ref iconInfo));
+                    Introp.Win32.DeleteObject(iconInfo.hbmMask);
+                    Introp.Win32.DeleteObject(iconInfo.hbmColor);
                     return cursor;
                 }
             }

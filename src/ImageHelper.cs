@@ -60,7 +60,7 @@ namespace Zenvitor.WatermarkRemover
         /// The picture to use for a mark: the file itself, or a copy in the temporary folder scaled
         /// down so that its longer edge is maxEdge; empty when the file is no picture.
         /// </summary>
-        public static string NeedToResizeAsync(string file, int maxEdge)
+        public static string ResizeIfNeeded(string file, int maxEdge)
         {
             using (var image = ReadFromFile(file))
             {

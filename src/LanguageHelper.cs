@@ -15,7 +15,7 @@ namespace Zenvitor.WatermarkRemover
 
         public static event Action LanguageChanged;
 
-        public static void Initilize()
+        public static void Initialize()
         {
             string lang = string.IsNullOrEmpty(AppConfig.AppLanguage) ? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName : AppConfig.AppLanguage;
             LangEx.Load(lang);

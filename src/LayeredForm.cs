@@ -36,13 +36,13 @@ namespace Zenvitor.WatermarkRemover
         {
             get
             {
-                CreateParams zCreateParams = base.CreateParams;
+                CreateParams createParams = base.CreateParams;
                 // In the designer the flag is left off, so the form still renders there.
                 if (!this.DesignMode)
                 {
-                    zCreateParams.ExStyle |= (int)Win32.ExtendedWindowStyles.WS_EX_LAYERED;
+                    createParams.ExStyle |= (int)Win32.ExtendedWindowStyles.WS_EX_LAYERED;
                 }
-                return zCreateParams;
+                return createParams;
             }
         }
 
@@ -75,7 +75,7 @@ namespace Zenvitor.WatermarkRemover
             // Left/Top at the form's Width × Height. The bitmap should be at least that size;
             // DirectDrawForm always passes one of exactly the form's size.
             if (bitmap == null) return;
-            IntPtr tmp4096 = IntPtr.Zero; //使用SelectObject返回的默认位图句柄
+            IntPtr oldBitmap = IntPtr.Zero; //使用SelectObject返回的默认位图句柄
             IntPtr tmpHDCDesktop = Win32.GetDC(IntPtr.Zero); //获取屏幕桌面DC
             IntPtr tmpHBitMap = IntPtr.Zero;
             IntPtr tmpMemDC = Win32.CreateCompatibleDC(tmpHDCDesktop);  //创建和指定兼容的新DC
@@ -88,7 +88,7 @@ namespace Zenvitor.WatermarkRemover
                 // The background color passed here has every ARGB component at zero rather than
                 // the default.
                 tmpHBitMap = bitmap.GetHbitmap(Color.FromArgb(0));   //获取一个GDI位图句柄
-                tmp4096 = Win32.SelectObject(tmpMemDC, tmpHBitMap);  //选择字对象到当前设备DC中，并返回系统生成的默认位图对象句柄
+                oldBitmap = Win32.SelectObject(tmpMemDC, tmpHBitMap);  //选择字对象到当前设备DC中，并返回系统生成的默认位图对象句柄
                 pblend.BlendOp = (byte)Win32.BlendOperations.AC_SRC_OVER;  //表示原图像的透明度和指定的透明度相互影响
                 // 255 applies no extra fading, so only the bitmap's own per-pixel alpha controls
                 // transparency.
@@ -104,7 +104,7 @@ namespace Zenvitor.WatermarkRemover
                 // and the memory DC deleted, even if the update threw.
                 if (tmpHBitMap != IntPtr.Zero)
                 {
-                    Win32.SelectObject(tmpMemDC, tmp4096);
+                    Win32.SelectObject(tmpMemDC, oldBitmap);
                     Win32.DeleteObject(tmpHBitMap);
                 }
                 Win32.ReleaseDC(IntPtr.Zero, tmpHDCDesktop);
@@ -128,14 +128,14 @@ namespace Zenvitor.WatermarkRemover
         protected void SetTransparent(bool transparent)
         {
             //根据设置不同模式位置
-            int intExTemp = Win32.GetWindowLong(this.Handle, -20);
+            int exStyle = Win32.GetWindowLong(this.Handle, -20);
             if (transparent)
             {
-                Win32.SetWindowLong(this.Handle, -20, intExTemp | 0x20);
+                Win32.SetWindowLong(this.Handle, -20, exStyle | 0x20);
             }
             else
             {
-                Win32.SetWindowLong(this.Handle, -20, intExTemp & ~0x20);
+                Win32.SetWindowLong(this.Handle, -20, exStyle & ~0x20);
             }
         }
 

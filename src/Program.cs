@@ -32,7 +32,7 @@ namespace Zenvitor.WatermarkRemover
             AppConfig.LoadConfig();
 
             CheckProgramUnique();
-            LanguageHelper.Initilize();
+            LanguageHelper.Initialize();
 
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Application.ThreadException += (o, e) =>

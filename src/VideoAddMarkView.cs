@@ -394,7 +394,7 @@ namespace Zenvitor.WatermarkRemover
                     {
                         imagePath = await Task.Run(() =>
                         {
-                            return ImageHelper.NeedToResizeAsync(fileDlg.FileName, AppConfig.OutputResolution);
+                            return ImageHelper.ResizeIfNeeded(fileDlg.FileName, AppConfig.OutputResolution);
                         });
                     }
                 }

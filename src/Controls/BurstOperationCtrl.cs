@@ -87,7 +87,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         public event EventHandler PreviewCheckedChanged = (c, e) => { };
         public event Action<bool> OnApplyAllChecked = (c) => { };
 
-        public delegate void SelectedSectionChangingEventHandler(BurstOperationCtrl sender, int oldSecionIndex, int newSectionIndex);
+        public delegate void SelectedSectionChangingEventHandler(BurstOperationCtrl sender, int oldSectionIndex, int newSectionIndex);
         public event SelectedSectionChangingEventHandler SelectedSectionChanging = (c, e, f) => { };
 
         public delegate void SelectedSectionTimeChangedEventHandler(BurstOperationCtrl sender, int sectionIndex, long timeBegin, long timeEnd);

@@ -13,7 +13,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 {
     public class ContextMenuStripMainRender : ToolStripRenderer
     {
-        private readonly Pen linep = new Pen(lineColor);
+        private readonly Pen linePen = new Pen(lineColor);
 
         private static Color lineColor = Color.FromArgb(229, 229, 230);
         private static Brush normalBrush = new SolidBrush(Color.FromArgb(153, 153, 153));
@@ -49,9 +49,9 @@ namespace Zenvitor.WatermarkRemover.Controls
             {
                 // This unboxing cast throws if Tag is null or is not a Size, so every menu item on
                 // a ContextMenuStrip needs one.
-                var radio = (Size)e.Item.Tag;
+                var dotSize = (Size)e.Item.Tag;
                 // A grey line along each item's top edge acts as a divider between items.
-                e.Graphics.DrawLine(linep, 0, 0, e.Item.Width, 0);
+                e.Graphics.DrawLine(linePen, 0, 0, e.Item.Width, 0);
                 
                 // The container lets the antialias setting apply only to the dot; EndContainer in
                 // finally restores the Graphics state even if drawing throws.
@@ -60,9 +60,9 @@ namespace Zenvitor.WatermarkRemover.Controls
                 try
                 {
                     // Example: an owner 120 wide and a Size of 8 by 8 in Tag give x = 56.
-                    var ptsomeRect = new Rectangle((e.Item.Owner.Width - radio.Width) / 2, (e.Item.ContentRectangle.Height - radio.Height) / 2, radio.Width, radio.Height);
+                    var dotRect = new Rectangle((e.Item.Owner.Width - dotSize.Width) / 2, (e.Item.ContentRectangle.Height - dotSize.Height) / 2, dotSize.Width, dotSize.Height);
                     e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                    e.Graphics.FillEllipse(e.Item.Selected ? (e.Item.Pressed ? downBrush : selectedBrush) : normalBrush, ptsomeRect);
+                    e.Graphics.FillEllipse(e.Item.Selected ? (e.Item.Pressed ? downBrush : selectedBrush) : normalBrush, dotRect);
                 }
                 finally
                 {
@@ -80,7 +80,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 // The white fill hides the default check mark before the dot is drawn over it.
                 e.Graphics.FillRectangle(Brushes.White, e.ImageRectangle);
 
-                var radio = (Size)e.Item.Tag;
+                var dotSize = (Size)e.Item.Tag;
 
                 var state = e.Graphics.BeginContainer();
 
@@ -88,10 +88,10 @@ namespace Zenvitor.WatermarkRemover.Controls
                 {
                     e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
-                    var ptsomeRect = new Rectangle((e.Item.Owner.Width - radio.Width) / 2, (e.Item.ContentRectangle.Height - radio.Height) / 2, radio.Width, radio.Height);
+                    var dotRect = new Rectangle((e.Item.Owner.Width - dotSize.Width) / 2, (e.Item.ContentRectangle.Height - dotSize.Height) / 2, dotSize.Width, dotSize.Height);
 
                     // Checked items always use the pressed colour, whatever the hover state.
-                    e.Graphics.FillEllipse(downBrush, ptsomeRect);
+                    e.Graphics.FillEllipse(downBrush, dotRect);
                 }
                 finally
                 {

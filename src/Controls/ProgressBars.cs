@@ -17,7 +17,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         static readonly Brush gripperBrush = new SolidBrush(Color.FromArgb(0, 156, 255));
         static readonly Brush progressBackBrush = new SolidBrush(Color.FromArgb(215, 215, 215));
         static readonly SizeF gripperSize = DpiHelper.GetScaledSizeF(10.0f, 10.0f);
-        static readonly float progressHight = DpiHelper.GetScaledValue(2.0f, ScaleXY.X);
+        static readonly float progressHeight = DpiHelper.GetScaledValue(2.0f, ScaleXY.X);
         static readonly int spacing = DpiHelper.GetScaledValue(12, ScaleXY.X);
         private IContainer components;
 
@@ -88,7 +88,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             base.OnPaint(e);
 
             //绘制进度条
-            RectangleF rect = new RectangleF(spacing, ((float)this.Height - progressHight) / 2, this.Width - spacing * 2, progressHight);
+            RectangleF rect = new RectangleF(spacing, ((float)this.Height - progressHeight) / 2, this.Width - spacing * 2, progressHeight);
             e.Graphics.FillRectangle(progressBackBrush, rect);
 
             //绘制拖动按钮
@@ -146,7 +146,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         public event RotateChangedEventHandler RotateChanged = (value) => { };
 
         readonly SizeF gripperSize = DpiHelper.GetScaledSizeF(10.0f, 10.0f);
-        readonly float progressHight = DpiHelper.GetScaledValue(2.0f, ScaleXY.X);
+        readonly float progressHeight = DpiHelper.GetScaledValue(2.0f, ScaleXY.X);
         readonly float space = DpiHelper.GetScaledValue(7.0f, ScaleXY.X);
         static readonly Brush gripperBrush = new SolidBrush(Color.FromArgb(0, 156, 255));
         static readonly Brush progressBackBrush = new SolidBrush(Color.FromArgb(215, 215, 215));
@@ -154,7 +154,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         bool mouseIsDown;
         string progressText = "0°";
         static StringFormat textFormat;
-        double selectionStartPercent;
+        double gripperX;
         bool mouseOnGripper;
         private IContainer components;
 
@@ -172,7 +172,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
         public RectangleF progressRectF
         {
-            get { return new RectangleF(0, (this.Height - this.progressHight) / 2, this.Width / 10 * 7, this.progressHight); }
+            get { return new RectangleF(0, (this.Height - this.progressHeight) / 2, this.Width / 10 * 7, this.progressHeight); }
         }
 
         public RectangleF progressTextRectF
@@ -180,18 +180,18 @@ namespace Zenvitor.WatermarkRemover.Controls
             get { return new RectangleF(this.progressRectF.Right + this.space, 0, this.Width / 10 * 3 - this.space, this.Height); }
         }
 
-        public double SelectionStartPercent
+        public double GripperX
         {
             get
             {
-                return this.selectionStartPercent;
+                return this.gripperX;
             }
             private set
             {
                 value = Math.Min(this.progressRectF.Width - this.gripperSize.Width, Math.Max(0, value));
-                if (this.selectionStartPercent != value)
+                if (this.gripperX != value)
                 {
-                    this.selectionStartPercent = value;
+                    this.gripperX = value;
                     this.progressText = Math.Round(value / (this.progressRectF.Width - this.gripperSize.Width) * 360, 0).ToString() + "°"; 
                     this.Invalidate();
                     this.RotateChanged((float)value);
@@ -232,7 +232,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
             if (this.mouseIsDown)
             {
-                this.SelectionStartPercent = e.X;
+                this.GripperX = e.X;
             }
         }
 
@@ -300,7 +300,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         RectangleF GetGripperRect()
         {
             RectangleF gripperRect = new RectangleF();
-            gripperRect.X = (float)this.SelectionStartPercent;
+            gripperRect.X = (float)this.GripperX;
             gripperRect.Y = ((float)this.Height - this.gripperSize.Height) / 2;
             gripperRect.Size = this.gripperSize;
 
