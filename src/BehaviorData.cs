@@ -146,9 +146,8 @@ namespace Zenvitor.WatermarkRemover
 
         private static long GetTimeStamp()
         {
-            long timeStamp = Convert.ToInt64(
+            return Convert.ToInt64(
                 (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
-            return timeStamp;
         }
 
         /// <summary>

@@ -27,12 +27,12 @@ namespace Zenvitor.WatermarkRemover
             static extern int WritePrivateProfileString(string lpApplicationName, string lpKeyName, string lpString, string lpFileName);
 
             /// <summary>
-            /// Returns "" without calling the API when the file does not exist, so the lpDefault
-            /// passed in is only used when the file exists but lacks the key.
+            /// Returns "" without calling the API when the file does not exist, so defaultValue
+            /// is only used when the file exists but lacks the key.
             /// </summary>
-            public static string GetINI(string Section, string Key, string Value, string FileName)
+            public static string GetINI(string section, string key, string defaultValue, string fileName)
             {
-                if (File.Exists(FileName))
+                if (File.Exists(fileName))
                 {
                     try
                     {
@@ -45,7 +45,7 @@ namespace Zenvitor.WatermarkRemover
                         {
                             bufferSize *= 2;
                             buffer = new StringBuilder(bufferSize);
-                            returnSize = Convert.ToInt32(GetPrivateProfileString(Section, Key, Value, buffer, Convert.ToInt32(buffer.Capacity), FileName));
+                            returnSize = GetPrivateProfileString(section, key, defaultValue, buffer, buffer.Capacity, fileName);
                         } while (returnSize >= buffer.Capacity - 1);
                         return buffer.ToString();
                     }
@@ -57,14 +57,14 @@ namespace Zenvitor.WatermarkRemover
             /// <summary>
             /// Returns the API's result widened to long, or -1 if the call throws.
             /// </summary>
-            public static long WriteINI(string Section, string Key, string Value, string FileName)
+            public static long WriteINI(string section, string key, string value, string fileName)
             {
                 try
                 {
-                    return Convert.ToInt64(WritePrivateProfileString(Section, Key, Value, FileName));
+                    return WritePrivateProfileString(section, key, value, fileName);
                 }
                 catch { }
-                return (-1);
+                return -1;
             }
         }
 

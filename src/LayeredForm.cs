@@ -92,7 +92,7 @@ namespace Zenvitor.WatermarkRemover
                 pblend.BlendOp = (byte)Win32.BlendOperations.AC_SRC_OVER;  //表示原图像的透明度和指定的透明度相互影响
                 // 255 applies no extra fading, so only the bitmap's own per-pixel alpha controls
                 // transparency.
-                pblend.SourceConstantAlpha = byte.Parse("255");   //0到255表示透明度,255为不透明
+                pblend.SourceConstantAlpha = 255;   //0到255表示透明度,255为不透明
                 pblend.AlphaFormat = (int)Win32.AlphaFormatType.AC_SRC_ALPHA;  //设置为Alpha格式,在这里表示逐象素Alpha值
                 pblend.BlendFlags = 0;
                 layered = Win32.UpdateLayeredWindow(this.Handle, tmpHDCDesktop, ref pptDst, ref psize, tmpMemDC, ref pptSrc, 0, ref pblend, (int)Win32.UpdateLayeredWindowType.ULW_ALPHA);  //更新窗体当前的DC合成后的位图

@@ -53,15 +53,14 @@ namespace Zenvitor.WatermarkRemover
 
         public void AddSelector(RectangleF rectangle)
         {
-            var selector = new Selector()
+            selectors.Add(new Selector()
             {
                 Left = rectangle.Left,
                 Top = rectangle.Top,
                 Width = rectangle.Width,
                 Height = rectangle.Height,
                 OwnerSize = Size,
-            };
-            selectors.Add(selector);
+            });
             UpdateWindowShow();
         }
 

@@ -370,9 +370,8 @@ namespace Zenvitor.WatermarkRemover.Controls
                 lastTimeOffset = (timeBurstList.Count - 1) * averageDuration;
             }
             lastRemovedIndexInList = -1;
-            var time = lastTimeOffset + averageDuration;
             ctrl.MaxTime = this.Duration;
-            ctrl.SetDuration(lastTimeOffset, time);
+            ctrl.SetDuration(lastTimeOffset, lastTimeOffset + averageDuration);
 
             var section = new Section
             {

@@ -88,11 +88,11 @@ namespace Zenvitor.WatermarkRemover.Controls
             base.OnPaint(e);
 
             //绘制进度条
-            RectangleF rect = new RectangleF(spacing, ((float)this.Height - progressHeight) / 2, this.Width - spacing * 2, progressHeight);
+            RectangleF rect = new RectangleF(spacing, (this.Height - progressHeight) / 2, this.Width - spacing * 2, progressHeight);
             e.Graphics.FillRectangle(progressBackBrush, rect);
 
             //绘制拖动按钮
-            e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+            e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
             e.Graphics.FillEllipse(gripperBrush, GetGripperRect());
         }
 
@@ -105,7 +105,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
                 RectangleF rect = new RectangleF();
                 rect.X = spacing + (this.PercentValue - MinValue) / valueRange * (this.Width - spacing * 2) - gripperSize.Width / 2;
-                rect.Y = ((float)this.Height - gripperSize.Height) / 2;
+                rect.Y = (this.Height - gripperSize.Height) / 2;
                 rect.Size = gripperSize;
 
                 return rect;
@@ -259,7 +259,7 @@ namespace Zenvitor.WatermarkRemover.Controls
             try
             {
                 //绘制拖动按钮
-                graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 graphics.FillEllipse(gripperBrush, GetGripperRect());
             }
             finally
@@ -278,7 +278,7 @@ namespace Zenvitor.WatermarkRemover.Controls
 
             try
             {
-                graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
+                graphics.SmoothingMode = SmoothingMode.Default;
                 graphics.FillRectangle(progressBackBrush, this.progressRectF);
             }
             finally
@@ -301,7 +301,7 @@ namespace Zenvitor.WatermarkRemover.Controls
         {
             RectangleF gripperRect = new RectangleF();
             gripperRect.X = (float)this.GripperX;
-            gripperRect.Y = ((float)this.Height - this.gripperSize.Height) / 2;
+            gripperRect.Y = (this.Height - this.gripperSize.Height) / 2;
             gripperRect.Size = this.gripperSize;
 
             return gripperRect;

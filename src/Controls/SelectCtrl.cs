@@ -217,8 +217,7 @@ namespace Zenvitor.WatermarkRemover.Controls
                 }
                 if (ownerSelector != null)
                 {
-                    var direction = ownerSelector.GetResizeDirection(e.Location);
-                    Cursor = GetResizeCursor(direction);
+                    Cursor = GetResizeCursor(ownerSelector.GetResizeDirection(e.Location));
                 }
                 else
                 {

@@ -73,7 +73,7 @@ static char *trim(char *s)
 }
 
 /*
- * Finds key in section. Returns the value (malloc'd) or NULL; with pos, also tells where the
+ * Finds key in section. Returns the value (malloc'd) or NULL, and tells where the
  * section's last line ends (*sec_end, -1 if no section) and where the key line starts and ends.
  */
 static char *find_value(const char *text, const char *section, const char *key, long *sec_end, long *line_start, long *line_end)
@@ -116,8 +116,8 @@ int GetPrivateProfileStringW(const wchar16 *app, const wchar16 *key, const wchar
     char *path = to_utf8(file), *section = to_utf8(app), *name = to_utf8(key), *d = to_utf8(def);
     char *text = path ? read_file(path) : NULL;
     char *value = NULL;
-    long a, b, c;
-    if (text && section && name) value = find_value(text, section, name, &a, &b, &c);
+    long sec_end, line_start, line_end;
+    if (text && section && name) value = find_value(text, section, name, &sec_end, &line_start, &line_end);
     int n = to_utf16(value ? value : (d ? d : ""), ret, size);
     free(path); free(section); free(name); free(d); free(text); free(value);
     return n;
