@@ -64,19 +64,19 @@ namespace Zenvitor.WatermarkRemover
             {
                 fileSectionData.Add(filePath, new List<Section>());
             }
-            var ls = fileSectionData[filePath];
+            var sections = fileSectionData[filePath];
             // A section whose Index is already present replaces the old object in its slot and
             // keeps the list order; otherwise it is appended. Empty paths and null sections are
             // ignored.
-            for (int i = 0; i < ls.Count; i++)
+            for (int i = 0; i < sections.Count; i++)
             {
-                if (ls[i].Index == section.Index)
+                if (sections[i].Index == section.Index)
                 {
-                    ls[i] = section;
+                    sections[i] = section;
                     return;
                 }
             }
-            ls.Add(section);
+            sections.Add(section);
         }
 
         public static void UpdateData(string filePath, int index, long timeBegin, long timeEnd)
@@ -85,10 +85,10 @@ namespace Zenvitor.WatermarkRemover
                 return;
             if (fileSectionData.ContainsKey(filePath))
             {
-                var ls = fileSectionData[filePath];
+                var sections = fileSectionData[filePath];
                 // Changes the stored Section in place, so arrays returned earlier by
                 // GetSectionDataOfFile see the new times. An unknown file or Index is ignored.
-                foreach (var item in ls)
+                foreach (var item in sections)
                 {
                     if (item.Index == index)
                     {
@@ -106,8 +106,8 @@ namespace Zenvitor.WatermarkRemover
                 return;
             if (fileSectionData.ContainsKey(filePath))
             {
-                var ls = fileSectionData[filePath];
-                foreach (var item in ls)
+                var sections = fileSectionData[filePath];
+                foreach (var item in sections)
                 {
                     if (item.Index == index)
                     {
@@ -126,8 +126,8 @@ namespace Zenvitor.WatermarkRemover
                 return null;
             if (fileSectionData.ContainsKey(filePath))
             {
-                var ls = fileSectionData[filePath];
-                foreach (var item in ls)
+                var sections = fileSectionData[filePath];
+                foreach (var item in sections)
                 {
                     if (item.Index == index)
                     {

@@ -25,7 +25,7 @@ namespace Zenvitor.WatermarkRemover
         }
 
         /// <summary>Milliseconds as "HH:mm:ss.fff" (12 characters) or "HH:mm:ss".</summary>
-        public static string MillSecondToFormattedTime(long ms, bool withMs)
+        public static string MillisecondsToFormattedTime(long ms, bool withMs)
         {
             var t = TimeSpan.FromMilliseconds(Math.Max(0, ms));
             string text = string.Format("{0:00}:{1:00}:{2:00}", (int)t.TotalHours, t.Minutes, t.Seconds);

@@ -36,15 +36,15 @@ namespace Zenvitor.WatermarkRemover.Controls
             }
         }
 
-        private string checktext = "";
+        private string checkText = "";
         public string CheckText
         {
-            get { return checktext; }
+            get { return checkText; }
             set
             {
-                if (checktext != value)
+                if (checkText != value)
                 {
-                    checktext = value;
+                    checkText = value;
                     this.Invalidate();
                 }
             }

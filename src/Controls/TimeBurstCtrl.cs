@@ -235,13 +235,13 @@ namespace Zenvitor.WatermarkRemover.Controls
             if (begin)
             {
                 if (!this.innerUpdatingBegin || this.txtBurstBegin.Text.Length != timeTextLength)
-                    this.txtBurstBegin.Text = TimeHelper.MillSecondToFormattedTime(timeBegin, true);
+                    this.txtBurstBegin.Text = TimeHelper.MillisecondsToFormattedTime(timeBegin, true);
                 TimeChanged(this, EventArgs.Empty);
             }
             else
             {
                 if (!this.innerUpdatingEnd || this.txtBurstEnd.Text.Length != timeTextLength)
-                    this.txtBurstEnd.Text = TimeHelper.MillSecondToFormattedTime(timeEnd, true);
+                    this.txtBurstEnd.Text = TimeHelper.MillisecondsToFormattedTime(timeEnd, true);
                 TimeChanged(this, EventArgs.Empty);
             }
         }
@@ -272,18 +272,18 @@ namespace Zenvitor.WatermarkRemover.Controls
                 this.innerUpdatingBegin = true;
                 if (this.txtBurstBegin.Text.Length != timeTextLength)
                 {
-                    this.txtBurstBegin.Text = TimeHelper.MillSecondToFormattedTime(timeBegin, true);
+                    this.txtBurstBegin.Text = TimeHelper.MillisecondsToFormattedTime(timeBegin, true);
                 }
                 else
                 {
-                    var ofTime = TimeHelper.TimeConvert(txtBurstBegin.Text);
-                    if (ofTime < this.TimeEnd)
+                    var time = TimeHelper.TimeConvert(txtBurstBegin.Text);
+                    if (time < this.TimeEnd)
                     {
-                        this.TimeBegin = ofTime;
+                        this.TimeBegin = time;
                     }
                     else
                     {
-                        this.txtBurstBegin.Text = TimeHelper.MillSecondToFormattedTime(timeBegin, true);
+                        this.txtBurstBegin.Text = TimeHelper.MillisecondsToFormattedTime(timeBegin, true);
                     }
                 }
             }
@@ -300,19 +300,19 @@ namespace Zenvitor.WatermarkRemover.Controls
                 this.innerUpdatingEnd = true;
                 if (this.txtBurstEnd.Text.Length != timeTextLength)
                 {
-                    this.txtBurstEnd.Text = TimeHelper.MillSecondToFormattedTime(timeEnd, true);
+                    this.txtBurstEnd.Text = TimeHelper.MillisecondsToFormattedTime(timeEnd, true);
                     return;
                 }
                 else
                 {
-                    var ofTime = TimeHelper.TimeConvert(txtBurstEnd.Text);
-                    if (ofTime > this.TimeBegin && ofTime <= MaxTime)
+                    var time = TimeHelper.TimeConvert(txtBurstEnd.Text);
+                    if (time > this.TimeBegin && time <= MaxTime)
                     {
-                        this.TimeEnd = ofTime;
+                        this.TimeEnd = time;
                     }
                     else
                     {
-                        this.txtBurstEnd.Text = TimeHelper.MillSecondToFormattedTime(timeEnd, true);
+                        this.txtBurstEnd.Text = TimeHelper.MillisecondsToFormattedTime(timeEnd, true);
                     }
                 }
             }

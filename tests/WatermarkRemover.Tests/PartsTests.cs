@@ -304,8 +304,8 @@ namespace Zenvitor.WatermarkRemover.Tests
         {
             Assert.Equal(3723456, TimeHelper.TimeConvert("01:02:03.456"));
             Assert.Equal(1001, TimeHelper.TimeConvert("00:00:01.001"));
-            Assert.Equal("01:02:03.456", TimeHelper.MillSecondToFormattedTime(3723456, true));
-            Assert.Equal("01:02:03", TimeHelper.MillSecondToFormattedTime(3723456, false));
+            Assert.Equal("01:02:03.456", TimeHelper.MillisecondsToFormattedTime(3723456, true));
+            Assert.Equal("01:02:03", TimeHelper.MillisecondsToFormattedTime(3723456, false));
             Assert.Equal(0, TimeHelper.TimeConvert("  :  :  .   "));
         }
 
